@@ -266,6 +266,7 @@ namespace MusicMatrix
 		public static string[] getFilesInFolder (string path)
 		{
 			string[] files = System.IO.Directory.GetFiles (path);
+			System.Array.Sort (files, System.StringComparer.Ordinal);
 			
 			return files;
 		}

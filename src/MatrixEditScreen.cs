@@ -8,6 +8,7 @@ using Sce.PlayStation.Core.Environment;
 using Sce.PlayStation.HighLevel.GameEngine2D;
 using Sce.PlayStation.HighLevel.GameEngine2D.Base;
 using Sce.PlayStation.HighLevel.UI;
+using Scene = Sce.PlayStation.HighLevel.UI.Scene;
 
 namespace MusicMatrix
 {

@@ -7,7 +7,6 @@ using Sce.PlayStation.Core.Graphics;
 using Sce.PlayStation.HighLevel.GameEngine2D;
 using Sce.PlayStation.HighLevel.GameEngine2D.Base;
 using Sce.PlayStation.HighLevel.UI; // UI Namespace
-using Color = Sce.PlayStation.Core.Graphics.Color;
 using Scene = Sce.PlayStation.HighLevel.UI.Scene;
 
 namespace MusicMatrix

@@ -793,11 +793,11 @@ namespace MusicMatrix {
 			// is queued, so each toggle shows its icon only once.
 			if ( mi.triggerPlay == true ) {
 				mi.triggerPlay = false;
-				buttonFade.addSprite( 4, "icon_play", (int) ( cellDrawWidth/4 + xO ), (int) ( cellDrawHeight - s ) + yO, (uint) s/2, (uint) s/2, PaletteScreen.palette.white, 1000, 0 );
+				buttonFade.addSprite( 4, "icon_play", (int) ( cellDrawWidth/4 + xO ), (int) ( cellDrawHeight - s ) + yO, (uint) s/2, (uint) s/2, palette.white, 1000, 0 );
 			}
 			if ( mi.triggerStop == true ) {
 				mi.triggerStop = false;
-				buttonFade.addSprite( 4, "icon_stop", (int) ( cellDrawWidth/4 + xO ), (int) ( cellDrawHeight - s ) + yO, (uint) s/2, (uint) s/2, PaletteScreen.palette.white, 1000, 0 );
+				buttonFade.addSprite( 4, "icon_stop", (int) ( cellDrawWidth/4 + xO ), (int) ( cellDrawHeight - s ) + yO, (uint) s/2, (uint) s/2, palette.white, 1000, 0 );
 			}
 
 		}

@@ -10,8 +10,6 @@ using Sce.PlayStation.Core.Environment;
 using Sce.PlayStation.Core.Imaging;
 using Sce.PlayStation.Core.Graphics;
 using Sce.PlayStation.Core.Input;
-using Sce.PlayStation.Core.Memory;
-using Sce.PlayStation.Core.Letters;
 
 using Sce.PlayStation.Core.Imaging;
 
