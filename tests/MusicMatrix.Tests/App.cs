@@ -1,7 +1,9 @@
 using System;
 using System.Diagnostics;
+using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
-using System.Text;
+using System.Linq;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -71,6 +73,68 @@ namespace MusicMatrix.Tests
 		public static string Tap(string at)
 		{
 			return "down 1 " + at + "\nup 1\nwait 100";
+		}
+
+		public static string Hold(string at, int ms = 500)
+		{
+			return "down 1 " + at + "\nwait " + ms + "\nup 1\nwait 100";
+		}
+
+		/// <summary>A hold on palette cell n opens its editor; the swap is done 2.5 s later.</summary>
+		public static string Edit(int n)
+		{
+			return Hold(Cell(n)) + "\nwait 2500";
+		}
+
+		// The editor's buttons and its small palette cell, and the palette's menu button.
+		public static readonly string Mode = Tap("59 339"), Loop = Tap("59 477"), Voice = Tap("896 484"),
+			Echo = Tap("915 357"), Back = Tap("0 50") + "\nwait 2500", SmallCell = Screen(55, 160), Menu = Tap("40 50") + "\nwait 300";
+
+		/// <summary>Options, Save, the name box of "(new file)", the name, Ok, and Ok on "File Saved".</summary>
+		public static string Save(string name = "t")
+		{
+			return Menu + "\n" + Tap("60 140") + "\nwait 300\n" + Tap("400 130") + "\ntype " + name + "\nwait 200\n" + Tap("380 410") + "\nwait 300\n" + Tap("380 410") + "\nwait 300";
+		}
+
+		/// <summary>The newest sketch saved under /Documents/UserData, read by the program's own loader.</summary>
+		public static fileLoadSave_TopLevel Saved()
+		{
+			string file = Directory.GetFiles("/Documents/UserData").Max();
+			return LoadSave.deSerializeXMLToLoadedData(File.ReadAllText(file));
+		}
+
+		/// <summary>The "sound play" lines printed: time, file, rate, volume.</summary>
+		public static List<Sound> Sounds(string output, string file = "")
+		{
+			List<Sound> sounds = new List<Sound>();
+			foreach (string line in output.Split('\n'))
+			{
+				string[] w = line.Split(' ');
+				if (w.Length == 7 && w[1] == "sound" && w[2] == "play" && w[3].Contains(file))
+				{
+					sounds.Add(new Sound { Ms = long.Parse(w[0]), File = w[3], Rate = Value(w[4]), Volume = Value(w[5]) });
+				}
+			}
+			return sounds;
+		}
+
+		/// <summary>The times of the "show" lines, used as marks between steps.</summary>
+		public static List<long> Marks(string output)
+		{
+			return output.Split('\n').Where(l => l.EndsWith(" show")).Select(l => long.Parse(l.Split(' ')[0])).ToList();
+		}
+
+		public class Sound
+		{
+			public long Ms;
+			public string File;
+			public float Rate;
+			public float Volume;
+		}
+
+		private static float Value(string word)
+		{
+			return float.Parse(word.Substring(word.IndexOf('=') + 1), CultureInfo.InvariantCulture);
 		}
 
 		/// <summary>Options, Load, the sketch in row "row", Ok.</summary>
