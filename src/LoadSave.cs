@@ -262,7 +262,7 @@ namespace MusicMatrix
 			{
 				errorString = "Error: Instrument out of range ("+mi.instrument+")";
 			}
-			else if (mi.icon < 0 || mi.icon >=  iconBank.iconSpriteList.Length)
+			else if (mi.icon < 0 || mi.icon >  iconBank.iconSpriteList.Length)
 			{
 				errorString = "Error: Icon out of range ("+mi.icon+")";
 			}
