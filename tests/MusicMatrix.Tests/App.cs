@@ -90,6 +90,21 @@ namespace MusicMatrix.Tests
 		public static readonly string Mode = Tap("59 339"), Loop = Tap("59 477"), Voice = Tap("896 484"),
 			Echo = Tap("915 357"), Back = Tap("0 50") + "\nwait 2500", SmallCell = Screen(55, 160), Menu = Tap("40 50") + "\nwait 300";
 
+		/// <summary>
+		/// Finger 1 holds palette cell n until its context menu opens, finger 2 taps row "row" of the
+		/// menu (scrolling the list up by "scroll" first), then finger 1 lifts.
+		/// </summary>
+		public static string ContextMenu(int n, int row, int scroll = 0)
+		{
+			int x = n % 8 < 4 ? 659 : 228;
+			string lines = "down 1 " + Cell(n) + "\nwait 500\n";
+			if (scroll > 0)
+			{
+				lines += "down 2 " + x + " 400\nmove 2 " + x + " 300\nmove 2 " + x + " " + (400 - scroll) + "\nup 2\nwait 100\n";
+			}
+			return lines + "down 2 " + x + " " + Math.Round(49 + 90.67 * row - scroll) + "\nup 2\nwait 100\nup 1\nwait 200";
+		}
+
 		/// <summary>Options, Save, the name box of "(new file)", the name, Ok, and Ok on "File Saved".</summary>
 		public static string Save(string name = "t")
 		{
