@@ -28,14 +28,31 @@ namespace MusicMatrix.Tests
 		/// <summary>Empties /Documents, runs the program with these lines and returns what it printed.</summary>
 		public static string Run(params string[] lines)
 		{
+			Clear();
+			return Continue(lines);
+		}
+
+		public static void Clear()
+		{
 			foreach (string entry in Directory.GetFileSystemEntries("/Documents/"))
 			{
 				if (Directory.Exists(entry)) Directory.Delete(entry, true); else File.Delete(entry);
 			}
-			return Continue(lines);
 		}
 
-		/// <summary>Runs the program again on the /Documents the last run left.</summary>
+		/// <summary>A copy of the shipped sketch in /Documents/UserData, its text changed by pairs of old, new.</summary>
+		public static void Sketch(string name, params string[] changes)
+		{
+			string text = File.ReadAllText(Repo + "/src/data/UserData/00001_Demo.xml");
+			for (int i = 0; i < changes.Length; i += 2)
+			{
+				text = text.Replace(changes[i], changes[i + 1]);
+			}
+			Directory.CreateDirectory("/Documents/UserData");
+			File.WriteAllText("/Documents/UserData/" + name, text);
+		}
+
+		/// <summary>Runs the program on /Documents as it is.</summary>
 		public static string Continue(params string[] lines)
 		{
 			ProcessStartInfo start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "MusicMatrix.dll"));
@@ -108,7 +125,7 @@ namespace MusicMatrix.Tests
 		/// <summary>Options, Save, the name box of "(new file)", the name, Ok, and Ok on "File Saved".</summary>
 		public static string Save(string name = "t")
 		{
-			return Menu + "\n" + Tap("60 140") + "\nwait 300\n" + Tap("400 130") + "\ntype " + name + "\nwait 200\n" + Tap("380 410") + "\nwait 300\n" + Tap("380 410") + "\nwait 300";
+			return Menu + "\n" + Tap("60 140") + "\nwait 300\n" + Tap("400 130") + "\ntype " + name + "\nwait 200\n" + Ok + "\n" + Ok;
 		}
 
 		/// <summary>The newest sketch saved under /Documents/UserData, read by the program's own loader.</summary>
@@ -155,8 +172,16 @@ namespace MusicMatrix.Tests
 		/// <summary>Options, Load, the sketch in row "row", Ok.</summary>
 		public static string Load(int row = 0)
 		{
-			return Tap("40 50") + "\nwait 300\n" + Tap("60 45") + "\nwait 300\n" + Tap("300 " + (100 + 107 * row)) + "\n" + Tap("380 410") + "\nwait 300";
+			return Menu + "\n" + Tap("60 45") + "\nwait 300\n" + Tap(Row(row)) + "\n" + Ok;
 		}
+
+		/// <summary>Row k of a file list.</summary>
+		public static string Row(int k)
+		{
+			return "300 " + (100 + 107 * k);
+		}
+
+		public static readonly string Ok = Tap("380 410") + "\nwait 300", Cancel = Tap("580 410") + "\nwait 300";
 
 		private static void Link(string path, string target)
 		{
