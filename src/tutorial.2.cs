@@ -277,6 +277,7 @@ namespace MusicMatrix
                 float ypos = ti.yStartPos * (1 - delta) + ti.yEndPos * delta;
                 ypos = (matrixDisplayInfo.sliderList[0].y + matrixDisplayInfo.sliderList[0].h) - ypos;
                 matrixDisplayInfo.sliderList[0].handleYPos = (int)ypos;
+                matrixDisplayInfo.sliderList[0].current = transposeVal;
                 Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.mei].transpose = transposeVal;
             }
             else if (ti.widgetToProcess == tutorial.widget.automation)
