@@ -135,7 +135,7 @@ namespace MusicMatrix.Tests
 			return LoadSave.deSerializeXMLToLoadedData(File.ReadAllText(file));
 		}
 
-		/// <summary>The "sound play" lines printed: time, file, rate, volume.</summary>
+		/// <summary>The "sound play" lines printed: time, file, rate, volume, pan.</summary>
 		public static List<Sound> Sounds(string output, string file = "")
 		{
 			List<Sound> sounds = new List<Sound>();
@@ -144,7 +144,7 @@ namespace MusicMatrix.Tests
 				string[] w = line.Split(' ');
 				if (w.Length == 7 && w[1] == "sound" && w[2] == "play" && w[3].Contains(file))
 				{
-					sounds.Add(new Sound { Ms = long.Parse(w[0]), File = w[3], Rate = Value(w[4]), Volume = Value(w[5]) });
+					sounds.Add(new Sound { Ms = long.Parse(w[0]), File = w[3], Rate = Value(w[4]), Volume = Value(w[5]), Pan = Value(w[6]) });
 				}
 			}
 			return sounds;
@@ -162,6 +162,7 @@ namespace MusicMatrix.Tests
 			public string File;
 			public float Rate;
 			public float Volume;
+			public float Pan;
 		}
 
 		private static float Value(string word)
