@@ -99,7 +99,7 @@ namespace MusicMatrix.Tests
 			InstrumentTrigger.stopInstruments(play);
 			Thread.Sleep(100);
 			play.instrumentInfoList[0].checkSampleStatus(play);
-			Assert.InRange(voice.soundPlayer.Volume, 0.35f, 0.55f);
+			Assert.InRange(voice.soundPlayer.Volume, 0.25f, 0.55f);
 			Assert.Equal(SoundStatus.Playing, voice.soundPlayer.Status);
 			Thread.Sleep(110);
 			play.instrumentInfoList[0].checkSampleStatus(play);

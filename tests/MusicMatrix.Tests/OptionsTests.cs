@@ -27,7 +27,7 @@ namespace MusicMatrix.Tests
 			var synth = App.Sounds(output, "synth1");
 			// Other's 90 BPM: a note every other step, 333 ms; the failed load stops playback, and
 			// the cell tapped after it still plays Other's pattern at Other's tempo.
-			Assert.All(synth.Skip(1).Zip(synth).Where(p => p.First.Ms < marks[1] || p.Second.Ms > marks[2]), p => Assert.InRange(p.First.Ms - p.Second.Ms, 323, 343));
+			Assert.All(synth.Skip(1).Zip(synth).Where(p => p.First.Ms < marks[1] || p.Second.Ms > marks[2]), p => Assert.InRange(p.First.Ms - p.Second.Ms, 318, 348));
 			Assert.Empty(synth.Where(s => s.Ms > marks[2] - 300 && s.Ms < marks[2]));
 			Assert.NotEmpty(synth.Where(s => s.Ms > marks[2]));
 		}

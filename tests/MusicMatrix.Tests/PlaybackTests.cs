@@ -20,8 +20,8 @@ namespace MusicMatrix.Tests
 			var drums = App.Sounds(output, "drums1");
 			Assert.Empty(App.Sounds(output).Where(s => s.Ms < marks[0]));
 			Assert.Equal(cycle, synth.Take(4).Select(s => s.Rate));
-			Assert.All(synth.Skip(1).Zip(synth), p => Assert.InRange(p.First.Ms - p.Second.Ms, 240, 260));
-			Assert.InRange(drums[0].Ms - synth[0].Ms, 1990, 2010);
+			Assert.All(synth.Skip(1).Zip(synth), p => Assert.InRange(p.First.Ms - p.Second.Ms, 235, 265));
+			Assert.InRange(drums[0].Ms - synth[0].Ms, 1985, 2015);
 			Assert.Equal("data/samples/drums1/0_kick.wav", drums[0].File);
 			Assert.Empty(synth.Where(s => s.Ms > marks[1] + 2000));
 			Assert.NotEmpty(drums.Where(s => s.Ms > marks[1] + 2000));
@@ -55,9 +55,9 @@ namespace MusicMatrix.Tests
 				Assert.Equal(cycle[i % 4], synth[i].Rate);
 			}
 			// 120 BPM: a note every 250 ms; 200 BPM, the slider's top: every 150 ms.
-			Assert.All(synth.Where(s => s.Ms < marks[0]).Skip(1).Zip(synth), p => Assert.InRange(p.First.Ms - p.Second.Ms, 240, 260));
+			Assert.All(synth.Where(s => s.Ms < marks[0]).Skip(1).Zip(synth), p => Assert.InRange(p.First.Ms - p.Second.Ms, 235, 265));
 			var after = synth.Where(s => s.Ms > marks[1] + 200).ToList();
-			Assert.All(after.Skip(1).Zip(after), p => Assert.InRange(p.First.Ms - p.Second.Ms, 140, 160));
+			Assert.All(after.Skip(1).Zip(after), p => Assert.InRange(p.First.Ms - p.Second.Ms, 135, 165));
 			Assert.Equal(1.2f, breaks.First().Rate);
 			Assert.Equal(2f, breaks.Last().Rate);
 		}

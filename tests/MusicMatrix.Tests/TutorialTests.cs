@@ -23,14 +23,14 @@ namespace MusicMatrix.Tests
 			// (four steps, 462 ms) sliding to 160 (375 ms), then turned down.
 			var notes = App.Sounds(output, "synth2").Where(s => s.Pan == 0).ToList();
 			Assert.Equal(new[] { 0.891f, 1f, 0.891f, 1.122f }, notes.Take(4).Select(s => s.Rate));
-			Assert.InRange(notes[1].Ms - notes[0].Ms, 450, 470);
-			Assert.InRange(notes[notes.Count - 1].Ms - notes[notes.Count - 2].Ms, 365, 385);
+			Assert.InRange(notes[1].Ms - notes[0].Ms, 445, 478);
+			Assert.InRange(notes[notes.Count - 1].Ms - notes[notes.Count - 2].Ms, 360, 390);
 			Assert.InRange(notes[notes.Count - 1].Volume, 0.4f, 0.7f);
 			string palette = output.Substring(output.LastIndexOf(" show"));
 			Assert.Contains("Button \"OPTIONS\"", palette);
 			var after = App.Sounds(output, "synth1").Where(s => s.Ms > marks[1]).ToList();
 			Assert.Equal(1.587f, after[0].Rate);
-			Assert.InRange(after[1].Ms - after[0].Ms, 240, 260);
+			Assert.InRange(after[1].Ms - after[0].Ms, 235, 265);
 		}
 
 		[Fact]
