@@ -210,7 +210,7 @@ namespace MusicMatrix
 						}
 					
 					
-					if (instrument.rack < 0 || instrument.rack > 3)
+					if (instrument.rack < 0 || instrument.rack > 2)
 					{
 						jConsole.WriteLine ("InstrumentLoad Error: Invalid Rack");
 						return false;

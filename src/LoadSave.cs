@@ -170,8 +170,8 @@ namespace MusicMatrix
 			lp.BPM = ld.paletteData.BPM;
 			lp.deletableFlag = ld.paletteData.deletableFlag;
 
-			// More saved matrices than numberOfMatrices would index past the cell list.
-			for(int i=0;i<ld.matrixData.Count;i++)
+			// Saved matrices past the cell list are not loaded.
+			for(int i=0;i<ld.matrixData.Count && i<lp.livePlayCellList.Count;i++)
 			{
 				MatrixInfo m = lp.livePlayCellList[i];
 
@@ -246,9 +246,13 @@ namespace MusicMatrix
 			{
 				errorString = "Error: xs out of range ("+mi.xs+")";
 			}
-			else if (mi.xs > mi.automationData.Count)
+			else if (mi.xs > (matrixData.automationData?.Length ?? 0))
 			{
-				errorString = "Error: automation data size> matrix X ("+mi.automationData.Count+" > "+mi.xs+")";
+				errorString = "Error: automation data size< matrix X ("+(matrixData.automationData?.Length ?? 0)+" < "+mi.xs+")";
+			}
+			else if (mi.ys > (matrixData.matrix?.Length ?? 0))
+			{
+				errorString = "Error: matrix data size< matrix Y ("+(matrixData.matrix?.Length ?? 0)+" < "+mi.ys+")";
 			}
 			else if (mi.transpose < -24 || mi.transpose> 24)
 			{

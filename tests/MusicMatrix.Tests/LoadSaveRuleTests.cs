@@ -73,14 +73,34 @@ namespace MusicMatrix.Tests
 		}
 
 		[Fact]
-		public void AMatrixWhoseSizeOutgrowsItsAutomationIsRefused()
+		public void AMatrixWhoseSizeOutgrowsItsAutomationOrRowsInTheFileIsRefused()
 		{
-			Sketch();
-			MatrixInfo mi = new MatrixInfo();
-			mi.automationData = new System.Collections.Generic.List<uint> { 0 };
-			Assert.True(LoadSave.pasteMatrix(mi, new fileLoadSave_Matrix { xs = 2, ys = 1 }));
+			MatrixInfo mi = Sketch().livePlayCellList[0];
+			Assert.True(LoadSave.pasteMatrix(mi, new fileLoadSave_Matrix { xs = 2, ys = 1, automationData = new uint[1], matrix = new ushort[1] }));
 			Assert.Contains("Error: automation data size", Session.Printed());
+			Assert.True(LoadSave.pasteMatrix(mi, new fileLoadSave_Matrix { xs = 1, ys = 2, automationData = new uint[1], matrix = new ushort[1] }));
+			Assert.Contains("Error: matrix data size", Session.Printed());
 			Globals.messageBox = false;
+		}
+
+		[Fact]
+		public void AnInstrumentInARackThatIsNotThereFailsTheInstrumentLoad()
+		{
+			string root = Path.Combine(Path.GetTempPath(), "musicmatrix-app");
+			Directory.CreateDirectory(root + "/data");
+			if (!Directory.Exists(root + "/data/samples")) Directory.CreateSymbolicLink(root + "/data/samples", App.Repo + "/src/data/samples");
+			File.WriteAllText(root + "/data/preset_instruments.xml", File.ReadAllText(App.Repo + "/src/data/preset_instruments.xml").Replace("<rack>2</rack><name>Break 3", "<rack>3</rack><name>Break 3"));
+			File.Delete("/Application");
+			Directory.CreateSymbolicLink("/Application", root);
+			try
+			{
+				Assert.False(FileAccess.loadInstrumentData(new System.Collections.Generic.List<RackBankInfoList>()));
+			}
+			finally
+			{
+				File.Delete("/Application");
+				Directory.CreateSymbolicLink("/Application", App.Repo + "/src");
+			}
 		}
 
 		[Fact]
