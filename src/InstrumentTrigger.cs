@@ -261,9 +261,8 @@ namespace MusicMatrix
 				if (checkTimeStamp(ref timeStampArray,hs,mi.rack,tSA_ptr[mi.rack]) == false)
 				{
 					timeStampArray[mi.rack,tSA_ptr[mi.rack]] = hs;
-					// The bound is checked after the write, so the pointer can reach timeStampSize
-					// and the next write would go past the row.
-					if (tSA_ptr[mi.rack] < timeStampSize)
+					// The pointer stops at the row's last slot, which later hits then overwrite.
+					if (tSA_ptr[mi.rack] < timeStampSize - 1)
 					{
 						tSA_ptr[mi.rack]++;
 					}

@@ -84,6 +84,13 @@ namespace MusicMatrix.Tests
 			InstrumentTrigger.initTimeStamp();
 			InstrumentTrigger.addInstrument(play, drums, 0, 1, -1);
 			Assert.Single(App.Sounds(Session.Printed()));
+
+			// A full table keeps taking new hits in its last slot.
+			System.Array.Clear(InstrumentTrigger.timeStampArray);
+			InstrumentTrigger.tSA_ptr[1] = (int)InstrumentTrigger.timeStampSize - 1;
+			InstrumentTrigger.addInstrument(play, drums, 0, 1, -1);
+			InstrumentTrigger.addInstrument(play, drums, 0, 2, -1);
+			Assert.Equal(2, App.Sounds(Session.Printed()).Count);
 		}
 
 		[Fact]
