@@ -835,12 +835,14 @@ namespace MusicMatrix
 					{
 						isScrollingMatrix = true;
 						
-						playInfo.md2.pointX[fIndex] -= (int)matrixDisplayInfo.xPos;
-						playInfo.md2.pointY[fIndex] -= (int)matrixDisplayInfo.yPos;
+						int gridX = 0, gridY = 0;
+						getMatrixScreenOffset(ref gridX, ref gridY);
+						playInfo.md2.pointX[fIndex] -= gridX;
+						playInfo.md2.pointY[fIndex] -= gridY;
 						
-						// Uses the cell size that matrixDraw stored. A point left of or above the
-						// grid goes negative, and the uint cast makes it huge, so the bounds
-						// checks reject it. Does not subtract the screen offset used for drawing.
+						// Uses the cell size and screen offset that matrixDraw draws with. A point
+						// left of or above the grid goes negative, and the uint cast makes it huge,
+						// so the bounds checks reject it.
 						uint cellX = (uint)playInfo.md2.pointX[fIndex] / dataInfo.cellWidth;
 						uint cellY = (uint)playInfo.md2.pointY[fIndex] / dataInfo.cellHeight;
 

@@ -25,7 +25,7 @@ namespace MusicMatrix.Tests
 		public void TapsSetAndClearNotesAndADragPaintsTheFirstCellsValue()
 		{
 			App.Run(App.Edit(0),
-				App.Tap(App.Grid(0, 11)), App.Tap(App.Grid(4, 7)),
+				App.Tap(App.Grid(0, 11)), App.Tap(App.Grid(4, 7)), App.Tap(App.Screen(147, 378)),
 				"down 1 " + App.Grid(0, 5), "move 1 " + App.Grid(1, 5), "move 1 " + App.Grid(2, 5), "move 1 " + App.Grid(3, 5), "up 1",
 				"down 1 " + App.Grid(1, 5), "move 1 " + App.Grid(2, 5), "up 1",
 				App.Tap(App.Grid(4, 7)),
@@ -35,8 +35,10 @@ namespace MusicMatrix.Tests
 			// Saving checks ActiveCount against the notes, so a file at all means it followed them.
 			ushort[] rows = App.Saved().matrixData[0].matrix;
 			Assert.Equal(1, rows[11]);
+			// The right edge of the first column as drawn, past the 40-unit step from the grid's left.
+			Assert.Equal(1, rows[9]);
 			Assert.Equal(1 | 8, rows[5]);
-			Assert.Equal(0, rows.Sum(r => r) - 1 - 9);
+			Assert.Equal(0, rows.Sum(r => r) - 1 - 1 - 9);
 		}
 
 		[Fact]
