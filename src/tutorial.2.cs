@@ -104,6 +104,7 @@ namespace MusicMatrix
         {
             tInfo.tList.Clear();
             count = 0;
+            createFlag = false;
             createTutorial = true;
             replayMode = false;
             tTimer.Reset();
@@ -194,10 +195,12 @@ namespace MusicMatrix
 
             if (ti.widgetToProcess == tutorial.widget.toggleCellOnOff)
             {
-                // Toggle entries run on every call, so a toggle is only taken once when it has a
-                // length below zero or ends within its first frame.
-                int index = Convert.ToInt32(ti.val[0]);
-                PaletteScreen.toggleMatrixOnOff(Globals.playInfo, index);
+                // A toggle is taken once, on the entry's last call.
+                if (doneFlag == true)
+                {
+                    int index = Convert.ToInt32(ti.val[0]);
+                    PaletteScreen.toggleMatrixOnOff(Globals.playInfo, index);
+                }
             }
             else if (ti.widgetToProcess == tutorial.widget.matrixVolume)
             {
