@@ -570,7 +570,9 @@ public class fileList
 		else if (w.Text.Length == 0)
 		{
 			// Emptying the box puts the prompt text back and blocks saving to the new-file row.
+			w.TextChanged -= textChanged_Callback;
 			w.Text = "Enter Filename";
+			w.TextChanged += textChanged_Callback;
 			OKToSave = false;
 		}
 		

@@ -369,13 +369,28 @@ namespace Sce.PlayStation.HighLevel.UI
 
 	/// <summary>
 	/// A tap opens the system keyboard (printed as a line); the next "type" input line answers it:
-	/// its text becomes Text and TextChanged fires. Setting Text from code fires nothing.
+	/// its text becomes Text. Setting Text to another text, from code too, fires TextChanged (the
+	/// program detaches its handler around a restore for that reason).
 	/// </summary>
 	public class EditableText : Widget
 	{
 		private static EditableText keyboardFor;
+		private string text = "";
 
-		public string Text { get; set; } = "";
+		public string Text
+		{
+			get { return text; }
+			set
+			{
+				string old = text;
+				text = value;
+				EventHandler<TextChangedEventArgs> handler = TextChanged;
+				if (handler != null && old != value)
+				{
+					handler(this, new TextChangedEventArgs(old, value));
+				}
+			}
+		}
 		public HorizontalAlignment HorizontalAlignment { get; set; }
 		public event EventHandler<TextChangedEventArgs> TextChanged;
 		internal override string ShownText => Text;
@@ -396,13 +411,7 @@ namespace Sce.PlayStation.HighLevel.UI
 				Console.Error.WriteLine("touch input: type without an open keyboard is ignored");
 				return;
 			}
-			string old = target.Text;
 			target.Text = typed;
-			EventHandler<TextChangedEventArgs> handler = target.TextChanged;
-			if (handler != null)
-			{
-				handler(target, new TextChangedEventArgs(old, typed));
-			}
 		}
 	}
 

@@ -36,12 +36,14 @@ namespace MusicMatrix.Tests
 		public void SaveWritesANewNumberedFileRefusesLongNamesAndOverwritesKeepingTheTitle()
 		{
 			string output = App.Run(App.Save("mine"),
-				App.Menu, save, App.Tap("400 130"), "type abcdefghijklmnopqrstu", "wait 200", App.Ok, "show", outside, outside,
+				App.Menu, save, App.Tap("400 130"), "type abcdefghijklmnopqrstu", "wait 200", App.Ok, "show",
+				App.Tap("400 130"), "type", "wait 200", outside, outside,
 				"down 1 " + App.Screen(789, 167), "move 1 " + App.Screen(789, 0), "up 1",
 				App.Menu, save, App.Tap(App.Row(1)), App.Ok, App.Ok);
 
 			Assert.Contains("dialog \"Error\" \"File name is too long:", output);
 			Assert.Contains("EditableText \"\" \"Enter Filename\"", output.Split(" show\n")[1]);
+			Assert.DoesNotContain("Name:Enter Filename", output);
 			Assert.Contains("dialog \"Save\" \"Overwrite file?\"", output);
 			string[] files = Directory.GetFiles("/Documents/UserData").OrderBy(f => f).ToArray();
 			Assert.Equal(2, files.Length);
