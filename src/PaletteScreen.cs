@@ -187,10 +187,10 @@ namespace MusicMatrix {
 
 			if ( playInfo.onUI==true ) {
 				// While a finger is on the UI, the hold timers are reset, so a hold cannot build
-				// up time across a UI touch. They are reset from stopwatch2, whereas the hold
-				// checks read stopwatch.
+				// up time across a UI touch. They are reset from stopwatch, which the hold checks
+				// read.
 				for (int i=0;i<playInfo.editMatrixTimer.Length;i++) {
-					playInfo.editMatrixTimer[ i ] = playInfo.stopwatch2.ElapsedMilliseconds;
+					playInfo.editMatrixTimer[ i ] = playInfo.stopwatch.ElapsedMilliseconds;
 				}
 				return;
 			} else {
