@@ -226,6 +226,8 @@ namespace MusicMatrix {
 						splashTexture[0].Dispose();
 						tex.Dispose();
 						tex2.Dispose();
+						fb.Dispose();
+						fb2.Dispose();
 						Texture2D myTex = new Texture2D(Globals.LoadRootFolder + "FinalGraphics/TitleScreen.png", false, PixelFormat.Rgba);
 						splashTexture[0] = myTex;
 						

@@ -123,6 +123,10 @@ namespace Sce.PlayStation.Core.Graphics
 		{
 			colorTarget = texture;
 		}
+
+		public void Dispose()
+		{
+		}
 	}
 
 	public class Texture2D
