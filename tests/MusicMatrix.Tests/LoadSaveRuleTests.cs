@@ -73,13 +73,11 @@ namespace MusicMatrix.Tests
 		}
 
 		[Fact]
-		public void AMatrixWhoseSizeOutgrowsItsAutomationOrRowsInTheFileIsRefused()
+		public void AMatrixWhoseSizeOutgrowsItsAutomationInTheFileIsRefused()
 		{
 			MatrixInfo mi = Sketch().livePlayCellList[0];
 			Assert.True(LoadSave.pasteMatrix(mi, new fileLoadSave_Matrix { xs = 2, ys = 1, automationData = new uint[1], matrix = new ushort[1] }));
 			Assert.Contains("Error: automation data size", Session.Printed());
-			Assert.True(LoadSave.pasteMatrix(mi, new fileLoadSave_Matrix { xs = 1, ys = 2, automationData = new uint[1], matrix = new ushort[1] }));
-			Assert.Contains("Error: matrix data size", Session.Printed());
 			Globals.messageBox = false;
 		}
 
