@@ -184,7 +184,7 @@ namespace MusicMatrix.Tests
 
 		public static readonly string Ok = Tap("380 410") + "\nwait 300", Cancel = Tap("580 410") + "\nwait 300";
 
-		private static void Link(string path, string target)
+		public static void Link(string path, string target)
 		{
 			FileSystemInfo info = new FileInfo(path);
 			if (info.LinkTarget == target) return;

@@ -88,16 +88,14 @@ namespace MusicMatrix.Tests
 			Directory.CreateDirectory(root + "/data");
 			if (!Directory.Exists(root + "/data/samples")) Directory.CreateSymbolicLink(root + "/data/samples", App.Repo + "/src/data/samples");
 			File.WriteAllText(root + "/data/preset_instruments.xml", File.ReadAllText(App.Repo + "/src/data/preset_instruments.xml").Replace("<rack>2</rack><name>Break 3", "<rack>3</rack><name>Break 3"));
-			File.Delete("/Application");
-			Directory.CreateSymbolicLink("/Application", root);
+			App.Link("/Application", root);
 			try
 			{
 				Assert.False(FileAccess.loadInstrumentData(new System.Collections.Generic.List<RackBankInfoList>()));
 			}
 			finally
 			{
-				File.Delete("/Application");
-				Directory.CreateSymbolicLink("/Application", App.Repo + "/src");
+				App.Link("/Application", App.Repo + "/src");
 			}
 		}
 
