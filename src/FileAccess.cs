@@ -2,6 +2,7 @@ using System;
 using System.IO;
 
 using Sce.PlayStation.Core;
+using Sce.PlayStation.Core.Audio;
 using Sce.PlayStation.Core.Environment;
 using Sce.PlayStation.Core.Input;
 using Sce.PlayStation.Core.Graphics;
@@ -10,222 +11,468 @@ using Sce.PlayStation.HighLevel.UI;
 using Sce.PlayStation.HighLevel.GameEngine2D;
 using Sce.PlayStation.HighLevel.GameEngine2D.Base;
 using Env = Sce.PlayStation.Core.Environment;
+using System.Threading;
+
+using System.Collections.Generic;
 
 namespace MusicMatrix
 {
-	/// <summary>
-	/// Holds one pre-rendered sprite bank per text string, at most 100 entries; index is the count
-	/// in use.
-	/// </summary>
-	public class textBank
+	public static class FileAccess
 	{
-		public talvanixSpriteBank[] textSpriteList = null;
-		public int index = 0;
+		public static bool startLoadAll = false;
+		public static Thread loadThread = null;
 		
-		 
-		public void init()
-		{
-				textSpriteList = new talvanixSpriteBank[100];
-				index = 0;
-		}
+		public static int filesLoaded = 0;
+		public static int totalFiles = 178;
+		
+		public static bool loadComplete = false;
+		
 		/// <summary>
-		/// Returns the cached texture size scaled from actual screen pixels to logical screen
-		/// units. Returns false and leaves w and h unchanged when the text was never rendered.
+		/// Sixteen rows so setRGB's 4-bit mask always lands on a valid row.
 		/// </summary>
-		public bool getTextWH(string text, ref float w, ref float h)
+		private static float[,] RGBArray = new float[,]{
+		{0.5f, 1.0f, 0.5f,},
+		{1.0f, 0.0f, 0.0f, },
+		{0.0f, 0.0f, 1.0f, },
+		{0.0f, 1.0f, 0.0f, },
+		{1.0f, 1.0f, 0.0f, },
+		{1.0f, 0.0f, 1.0f, },
+		{0.0f, 1.0f, 1.0f, },
+		
+		{0.5f, 1.0f, 1.0f, },
+		{1.0f, 0.5f, 1.0f, },
+		{0.0f, 0.5f, 0.5f, },
+		{0.5f, 0.5f, 1.0f, },
+		{1.0f, 1.0f, 0.5f, },
+		{0.0f, 0.5f, 1.0f, },
+		{1.0f, 0.0f, 0.5f, },
+		{0.5f, 0.0f, 1.0f, },
+		
+		{0.5f, 0.5f, 0.0f, }};
+
+		
+		/// <summary>
+		/// Poll once per frame. The first call starts the loader and returns false. Later calls
+		/// report filesLoaded/totalFiles, e.g. 89 of 178 gives 0.5. Once the thread has finished,
+		/// textures are patched on the calling thread and every later call returns true.
+		/// </summary>
+		public static bool loadAllData(ref float progress)
 		{
+			if (loadComplete)
+				return true;
 			
-			float scaleX = (float)Globals.screenWidth / Globals.actualScreenWidth;
-			float scaleY = (float)Globals.screenHeight / Globals.actualScreenHeight;
-			for (int i =0; i < index; i++)
+			if (startLoadAll == false)
 			{
-				if (textSpriteList[i].text == text)
-				{
-					w = textSpriteList[i].jTexture.Width * scaleX;
-					h = textSpriteList[i].jTexture.Height * scaleY;
-					return true;
-				}
-			}			
+				
+				jConsole.WriteLine ("start load thread..");
+				
+				loadThread = new System.Threading.Thread(new ThreadStart(FileAccess.LOAD_THREAD));
+				loadThread.Start ();
+				
+				startLoadAll = true;
+				return false;
+			}
+			
+			if (!loadThread.IsAlive)
+			{
+				jConsole.WriteLine ("All Loaded (file count:"+totalFiles+")");
+				progress = 1.0f;
+				
+				
+				
+				iconBank.patchTextures();
+				Globals.playInfo.md2.patchTextures(Globals.playInfo);
+				
+				loadComplete = true;
+				
+				return true;
+			}
+			else
+			{
+				progress = (float) filesLoaded / (float) totalFiles;
+				
+			}
+				
 			return false;
 		}
-		/// <summary>
-		/// Queues a sprite for a cached string. Width is passed unscaled, height is scaled. Returns
-		/// the unscaled width as the advance, or 0 if the string is not cached.
-		/// </summary>
-		public int printf(string text, int x, int y,  UIColor colr)
-		{
+
 			
-			float scaleY = (float)Globals.screenHeight / Globals.actualScreenHeight;
-			for (int i =0; i < index; i++)
-			{
-				if (textSpriteList[i].text == text)
-				{
-						textSpriteList[i].addSprite( x, y,
-						textSpriteList[i].jTexture.Width, textSpriteList[i].jTexture.Height * scaleY,
-						colr , 0);
-					return (int) textSpriteList[i].jTexture.Width;
-				}
-			}			
-			return 0;
-		}
-		
-		/// <summary>
-		/// Draws each character as its own cached string. A character never cached adds 0 width.
-		/// Returns the total advance.
-		/// </summary>
-		public int printfNumberString(string text, int x, int y,  UIColor colr)
+		public static void fileLoadComplete()
 		{
-			int x0 = x;
-			for (int cindex =0; cindex < text.Length; cindex++)
+			// If more files arrive than the estimate, the total grows with them, so progress never
+			// exceeds 1.
+			filesLoaded++;
+			
+			if (filesLoaded > totalFiles)
 			{
-				string s1 = text.Substring(cindex, 1);
-				x += printf (s1, x,  y, colr);	
+				totalFiles = filesLoaded;
 			}
-			
-			return x - x0;
-			
-		}
 
-		public void draw()
-		{
-			for (int i =0; i < index; i++)
-			{
-						textSpriteList[i].drawSpriteList();
-			}
-			
-			
-		}
-
-		public void zoom(float z)
-		{
-			for (int i =0; i < index; i++)
-			{
-				textSpriteList[i].setZoom(z, z);
-			}
+			// A short pause per file.
+			Thread.Sleep(2);
 		}
 		
-		/// <summary>
-		/// Converts colr from 0..1 to 0..255 channels, rasterises the text onto a transparent image
-		/// and caches the result. Beyond 100 entries the store into the list throws.
-		/// </summary>
-		public Texture2D createTextureFromTextString(int ID, string text, ref Font f, UIColor colr)
+		public static void LOAD_THREAD()
 		{
-			int width = f.GetTextWidth(text);
-			int height = f.Metrics.Height;
-			Image image = new Image(ImageMode.Rgba, new ImageSize(width, height), new ImageColor(0, 0, 0, 0));
-			
-			image.DrawText(text, new ImageColor((int)(colr.R * 255), (int)(colr.G * 255), (int)(colr.B * 255), (int)(colr.A * 255)), f, new ImagePosition(0, 0)); 
-			Texture2D tex = new Texture2D(width, height, false, PixelFormat.Rgba);
-			tex.SetPixels(0, image.ToBuffer());	
-			// The pixels were already copied into the texture, so the image can be released.
-			image.Dispose();	
-			talvanixSpriteBank spriteBank = new talvanixSpriteBank ();
-			spriteBank.ID = ID;
-			spriteBank.text = text;
-				spriteBank.create(tex, 10);			
-			textSpriteList[index++] = spriteBank;
-			
-			return tex;
-		}
-	}
+			jConsole.WriteLine ("load thread started..");
+			textureBank.init();
+						
+			//rule cannot call system libs from other thread, so pre-load layer images
 
-
-	/// <summary>
-	/// Raw file bytes keyed by full path, at most 100 entries; decoding into textures happens
-	/// elsewhere.
-	/// </summary>
-	public static class textureBank
-	{
-		public static int count = 0;
-		public static byte[][] t;
-		public static string[] name;
-		
-		public static void init()
-		{
-			t = new byte[100][];
-			name = new string[100];
-			count = 0;
-		}
-		public static void loadTexture(string tName)
-		{
-			name[count] = tName;
-			t[count] = System.IO.File.ReadAllBytes (tName);
-		
-			count++;
+			int i = 0;
+			for ( ; i < 6;i++)
+				textureBank.loadTexture (Globals.LoadRootFolder + "SpriteSheets/layer"+i+"/layer"+i+".png");
 			
-			jConsole.WriteLine ("loaded:" + tName);
-			FileAccess.fileLoadComplete();
+			List<RackBankInfoList> rackBankInfoList = Globals.playInfo.md2.rackBankInfoList;
 			
-		}
-		/// <summary>
-		/// Matches by exact path string and returns null when the path is not found.
-		/// </summary>
-		public static byte[] getTexture(string tName)
-		{
-			//locate the texture to return - based on name...
-			for (int i=0; i < count; i ++)
-			{
-				if (name[i]==tName)
-				{
-					return t[i];
-				}
+			loadInstrumentData(rackBankInfoList);
 				
-			}
+			iconBank.init();
 			
-			return null;
-		}
-		
-	}
+			sketchFileInfo.init();	
+			
+			tutorialFileInfo.init();				
 	
-	public static class iconBank
-	{
-		public static int count = 0;
-		public static talvanixSpriteBank[] iconSpriteList = null;
-		public static byte[][] t;
+			
+			jConsole.WriteLine ("load thread complete..");
+
+		}
 		
 		/// <summary>
-		/// Reads bytes only; textures are built later in patchTextures. Each file counts toward
-		/// load progress.
+		/// Only the low 4 bits pick the colour, so 17 gives the same row as 1.
 		/// </summary>
-		public static void init()
+		public static void setRGB (uint i, ref float r, ref float g, ref float b)
 		{
-			string path = Globals.LoadRootFolder + "FinalGraphics/icons";
-			jConsole.WriteLine ("iconpath:"  + path);
-			string[] files = FileAccess.getFilesInFolder (path);
+			i &= 15;
 			
-			iconSpriteList = new talvanixSpriteBank[files.Length];
-			count = files.Length;
-			t = new byte[files.Length][];
-			
-			for (int i=0; i < files.Length;i++)
-			{
-				string s = files[i];
-				jConsole.WriteLine ("file:" + s);
-				t[i] = System.IO.File.ReadAllBytes (s);
-				
-				FileAccess.fileLoadComplete();
-				
-				
-			}
+			r = RGBArray [i, 0];
+			g = RGBArray [i, 1];
+			b = RGBArray [i, 2];
 		}
-
-
+		
 		/// <summary>
-		/// Builds the GPU textures from the bytes read by init; called from loadAllData after the
-		/// load thread ends.
+		/// Creates three empty racks, then loads each instrument's samples into the rack it names.
+		/// Any failure returns false and skips the remaining instruments.
 		/// </summary>
-		public static void patchTextures()
+		public static bool loadInstrumentData (List<RackBankInfoList> rackBankInfoList)
 		{
-			talvanixSpriteBank s;
-			for (int i=0; i < count; i ++)
+			
+			string filePath = Globals.LoadRootFolder + "data/preset_instruments.xml";
+			
+			string Root;
+			bool status = System.IO.File.Exists(filePath);
+			
+			if (!status)
 			{
-				Texture2D tex = new Texture2D(t[i], false, PixelFormat.Rgba);
-				s = new talvanixSpriteBank ();
-				s.create(tex, 64);
-				iconSpriteList[i] = s;
+				jConsole.WriteLine("File not found:" + filePath);
+				return false;
 			}
+			else
+			{
+				Root = File.ReadAllText (filePath);
+				fileLoadSave_TopLevelInstrument topLevelNode = new fileLoadSave_TopLevelInstrument();
+				topLevelNode = LoadSave.deSerializeXMLToInstrumentBank(Root);				
+				
+				//add 3 empty ribbons:
+				for (int i=0; i < 3; i++)
+				{
+					RackBankInfoList r = new RackBankInfoList();
+					r.instrumentBankInfoList = new List<InstrumentBankInfo>();
+					rackBankInfoList.Add (r);
+				}
+				
+				for (int i =0; i < topLevelNode.instrumentData.Count; i++)
+				{					
+					fileLoadSave_Instrument instrument = topLevelNode.instrumentData[i];	
+					
+					jConsole.WriteLine(i + ": Creating Instrument: " + instrument.name + " (rack:" + instrument.rack + ")");
+					
+					InstrumentBankInfo infoX;
+				
+						infoX = new InstrumentBankInfo();
+					
+					
+					infoX.soundBank = new List<Sound> ();
+
+					string instrumentPath = Globals.LoadRootFolder + topLevelNode.instrumentRootFolder + instrument.InstrumentFolder;
+					jConsole.WriteLine ("inspath:" + instrumentPath);
+					string[] files = FileAccess.getFilesInFolder (instrumentPath);
+						
+						
+					foreach (string file in files) 
+						{
+							filePath = file;							
+							jConsole.WriteLine ("loading sample: " + filePath);
+							
+							infoX.soundBank.Add (new Sound(filePath));
+						
+							FileAccess.fileLoadComplete();
+						}
+					
+					
+					if (instrument.rack < 0 || instrument.rack > 2)
+					{
+						jConsole.WriteLine ("InstrumentLoad Error: Invalid Rack");
+						return false;
+					}
+					infoX.rack = instrument.rack;
+					
+					infoX.r = instrument.r;
+					infoX.g = instrument.g;
+					infoX.b = instrument.b;
+					
+					{
+						
+						// The XML colour is overwritten by a palette colour chosen from the
+						// instrument's position in the list.
+						byte insIndex = (byte) (i & 15);
+						setRGB (insIndex, ref infoX.r, ref infoX.g, ref infoX.b);
+							
+						// The palette entries are all within 0..1, so these checks hold for table
+						// values.
+						if (infoX.r > 1 || infoX.r < 0)
+						{
+							jConsole.WriteLine("r out of range " + infoX.r);
+							return false;
+						}
+						if (infoX.g > 1 || infoX.g < 0)
+						{
+							jConsole.WriteLine("g out of range " + infoX.g);
+							return false;
+						}
+						if (infoX.b > 1 || infoX.b < 0)
+						{
+							jConsole.WriteLine("b out of range " + infoX.b);
+							return false;
+						}
+						
+						
+						infoX.name = instrument.name;						
+						infoX.transpose = instrument.transpose;
+						
+						
+						
+						
+						rackBankInfoList[infoX.rack].instrumentBankInfoList.Add (infoX);						
+					}
+	
+				}
+				
+				return true;
+			}
+	
+		}	
+			
+		public static string[] getFilesInFolder (string path)
+		{
+			string[] files = System.IO.Directory.GetFiles (path);
+			System.Array.Sort (files, System.StringComparer.Ordinal);
+			
+			return files;
 		}
+
+		public static string[] getFoldersInFolder (string path)
+		{
+			
+			string[] files = System.IO.Directory.GetDirectories (path);
+			
+			return files;
+		}
+
+		public static bool copyUserDataDir()
+		{
+			if (!System.IO.Directory.Exists (Globals.SaveRootFolder + "UserData"))
+			{
+				System.IO.Directory.CreateDirectory (Globals.SaveRootFolder + "UserData");
+			}
+			
+			string[] files = System.IO.Directory.GetFiles (Globals.LoadRootFolder + "data/UserData");
+			
+			foreach (string fName in files)
+			{
+
+				// 27 is the length of "/Application/data/UserData/", so only the bare file name is
+				// left.
+				string s = fName.Remove(0,27);
+				
+				
+				//check if file exits first on the documents directory
+				//if so - ignore
+				//otherwise copy over
+				
+				if (!System.IO.File.Exists (Globals.SaveRootFolder + "UserData/" + s))
+				{
+					//create file in documents
+					System.IO.File.Create(Globals.SaveRootFolder + "UserData/" + s).Dispose();
+					string t = System.IO.File.ReadAllText	(fName);     
+					
+					System.IO.File.WriteAllText (Globals.SaveRootFolder + "UserData/" + s, t);
+				}
+			}	
+			
+		
+			
+				return true;
+			
+		}
+		
+		
+		
+		
+		
+		public static string getFileDateTime (string path)
+		{
+			// Produces text such as "Mon, 03 Feb 2025 14:05:09".
+			return System.IO.File.GetLastWriteTime (path).ToString ("ddd, dd MMM yyyy HH':'mm':'ss");
+		}
+		
+		
+
+		public static string GenerateFileName(string context)
+        {
+            // Result has the form context_yyyyMMddHHmmssfff.xml.
+            return context + "_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + ".xml";
+        }
+
+		public class fileData
+		{		
+			public string fileName;
+			public string lastWrite;
+			public string title;
+			public string info;
+
+			public bool deletableFlag;
+		}
+		public class tutorialFileData
+		{		
+			public string fileName;
+			public string title;
+			public string info;
+		}
+		
+		public static class tutorialFileInfo
+		{
+			public static List <tutorialFileData> file;
+			
+			public static void init()
+			{	
+					file = new List<tutorialFileData>();
+				
+					int i = 0;
+				
+					string[] fileNames = FileAccess.getFilesInFolder (Globals.LoadRootFolder + "Tutorials");
+					file.Clear ();		
+					
+					for (i = 0;i < (int) fileNames.Length; i++)
+					{					
+						jConsole.WriteLine ("loading:" + fileNames[i]);
+						tutorialInfoList tutList = tutorial.deSerializeXML (fileNames[i]);
+						
+						// Files that fail to parse are left out of the list and are not counted
+						// toward progress.
+						if (tutList != null)
+						{
+							tutorialFileData info = new tutorialFileData();
+							info.fileName = fileNames[i];		
+							info.title = tutList.title;
+							info.info = tutList.info;
+							if (info.title == null) 
+							{
+								info.title = "(no name)";		
+							}
+							else 
+							{		
+								jConsole.WriteLine ("name:" + info.title);
+							}
+						
+							file.Add(info);
+							
+							FileAccess.fileLoadComplete();
+						}
+						else
+						{
+							jConsole.WriteLine ("error. corrupt data");
+						}
+					}
+				}
+		}
+		
+		public static class sketchFileInfo
+		{
+			public static List <fileData> file;
+			
+			public static void init()
+			{	
+				
+				file = new List<fileData>();
+				
+				FileAccess.copyUserDataDir();
+				
+					int i = 0;
+				
+					string[] fileNames = FileAccess.getFilesInFolder (Globals.SaveRootFolder + "UserData");
+					
+					uint maxIndex = 0;
+					
+					for (i = 0;i < (int) fileNames.Length; i++)
+					{
+						// Every saved file name must start with five digits; any other name makes
+						// Convert throw.
+						string fStr = Path.GetFileName(fileNames[i]);					
+						
+						fStr = fStr.Substring(0, 5);
+						uint x = Convert.ToUInt32 (fStr);
+						
+						if (x > maxIndex)
+							maxIndex = x;
+					}
+					jConsole.WriteLine ("next file index:" + (maxIndex + 1));
+					// The next save number is one above the highest found, or 1 when the folder is
+					// empty.
+					Globals.fileIndex = maxIndex + 1;
+					
+					// Sorted descending by name, so the highest-numbered file is listed first.
+					Array.Sort(fileNames);			
+					Array.Reverse(fileNames);
+					
+					file.Clear ();		
+					
+					for (i = 0;i < (int) fileNames.Length; i++)
+					{					
+						fileLoadSave_TopLevel fdata = new fileLoadSave_TopLevel();
+						jConsole.WriteLine ("loading:" + fileNames[i]);
+						string root = File.ReadAllText (fileNames[i]);
+						fdata = LoadSave.deSerializeXMLToLoadedData (root);
+						
+						if (fdata != null)
+						{
+							fileData info = new fileData();
+							info.fileName = fileNames[i];
+							
+							info.deletableFlag = fdata.paletteData.deletableFlag;	
+							info.lastWrite = FileAccess.getFileDateTime (fileNames[i]);
+							jConsole.WriteLine("timeDate:" + info.lastWrite);
+							info.title = fdata.Title;
+							if (info.title == null) 
+							{
+								info.title = "(no name)";		
+							}
+							else 
+							{		
+								jConsole.WriteLine ("name:" + info.title);
+							}
+							
+							file.Add(info);
+							
+							FileAccess.fileLoadComplete();
+						}
+						else
+						{
+							jConsole.WriteLine ("error. corrupt data");
+						}
+					}
+				}
+		}
+
 	}
-
-
 }

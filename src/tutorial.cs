@@ -1,728 +1,611 @@
 using System;
 using System.Collections.Generic;
-using Sce.PlayStation.Core;
-using Sce.PlayStation.Core.Environment;
-using Sce.PlayStation.Core.Graphics;
-using Sce.PlayStation.Core.Audio;
+using System.Linq;
+using System.Text;
+using System.IO;
+using System.Xml.Serialization;
+using System.Diagnostics;
 using Sce.PlayStation.Core.Input;
-
 using Sce.PlayStation.HighLevel.UI;
-
 
 namespace MusicMatrix
 {
-
-	/// <summary>
-	/// Wraps one confirmation dialog; ID selects what happens when the user presses Ok. The list,
-	/// panel and index must be set before create() whenever the ID acts on a list entry.
-	/// </summary>
-	public class messageBox
-	{
-		 public string ID;
-		 public MessageDialog mBoxWidget;
-		public  List<FileAccess.fileData> file;
-		 public ListPanel lPanel;
-		 public int index;
-
-		/// <summary>
-		/// Sets Globals.messageBox for as long as the dialog is open; the callback clears it on any
-		/// button.
-		/// </summary>
-		public void create(string title, string message, Sce.PlayStation.HighLevel.UI.MessageDialogStyle style, string messageID)
-		{
-			jConsole.WriteLine("Create MessageBox");
-			// The flag is raised before Show so that other input handling can see a dialog is up.
-			Globals.messageBox = true;
-			ID = messageID;
-			mBoxWidget = new MessageDialog();
-			mBoxWidget.CustomBackgroundColor	= new UIColor(0.0f, 1, 0.0f, 1.0f);
-			mBoxWidget.BackgroundFilterColor	= new UIColor(0.0f, 0.0f, 0.0f, 0.9f);
-			mBoxWidget.Title			= title;
-			mBoxWidget.Message			= message;
-			mBoxWidget.Style			= style;
-			mBoxWidget.ButtonPressed		+= messageBoxCallback;
-			mBoxWidget.Show();
-			
-			
-		}
-		
-		
-		//---
-	    public void messageBoxCallback (object sender, Sce.PlayStation.HighLevel.UI.MessageDialogButtonEventArgs e)
-     	{
-			// The button result is compared by its enum name, so only the Ok button runs an
-			// action; Cancel falls through to the cleanup below.
-			string result = e.Result.ToString();
-			if (result == "Ok")
-			{
-				if (ID == "SAVE")
-				{
-					// Entry 0 of a save list is always the inserted "(new file)" row, so it takes
-					// the name the user typed rather than the entry's title.
-					if (index == 0)
-					{
-						LoadSave.createSaveData( Globals.saveFileName, Globals.playInfo.dataToSave.livePlay, Globals.fileMenu.getFileName(0));
-						// The file info is rebuilt after writing so a later list shows the new or
-						// overwritten file.
-						FileAccess.sketchFileInfo.init();
-						Globals.fileMenu.close( ref Globals.playInfo.UIScene );
-					}
-					else
-					{
-						jConsole.WriteLine("SAVE DATA: " + file[index].fileName );
-						LoadSave.createSaveData( file[index].title, Globals.playInfo.dataToSave.livePlay, file[index].fileName);
-						FileAccess.sketchFileInfo.init();
-						Globals.fileMenu.close( ref Globals.playInfo.UIScene );
-					}
-					// The follow-up dialog reuses this object with the ID "SAVED", which matches
-					// no branch. The early return skips the cleanup below, so the flag stays true
-					// while that second dialog is open.
-					create("File Saved", "", MessageDialogStyle.Ok, "SAVED");
-					return;
-				}
-				else if (ID == "LOAD")
-				{
-					
-					jConsole.WriteLine("LOAD DATA: " + file[index].fileName );
-					Globals.requestMatrixLoad = file[index].fileName;
-					Globals.fileMenu.close( ref Globals.playInfo.UIScene );				
-					
-				}
-				else if (ID == "LOADTUTORIAL")
-				{
-					
-					tutorial.requestTutorialLoad = file[index].fileName;
-					Globals.fileMenu.close( ref Globals.playInfo.UIScene );				
-					
-				}
-				else if (ID == "DELETE")
-				{
-					
-					jConsole.WriteLine("DELETE FILE: " + file[index].fileName );
-					System.IO.File.Delete( file[index].fileName );
-					// The section count is lowered before the entry is removed, so the count and
-					// the list agree again before UpdateItems redraws the rows.
-					lPanel.Sections[0].ItemCount -= 1;
-					file.RemoveAt(index);
-					FileAccess.sketchFileInfo.init();
-					lPanel.UpdateItems();
-					
-				}
-				else if (ID == "CLEAR")
-				{
-					
-					jConsole.WriteLine("CLEAR MATRIX: " + index);
-					// For CLEAR and PASTE, index is a cell in the live-play list, not a position
-					// in the file list.
-					MatrixInfo m = Globals.playInfo.dataToSave.livePlay.livePlayCellList[index];
-					m.clearArray();
-				}
-                                else if (ID == "PASTE")
-                                {
-					LoadSave.pasteMatrix2(Globals.playInfo.dataToSave.livePlay.livePlayCellList[index], Globals.copyPasteMatrixData);                               
-                                }
-                                else if (ID == "NEW")
-                                {
-                                      Globals.resetAll();
-                                      Globals.optionsMenu.close( ref Globals.playInfo.UIScene );
-                                }
-
-
-
-			}
-			
-			
-			// Touches gathered while the dialog was open are dropped so they do not reach the
-			// grid; the flag is cleared last.
-			Globals.playInfo.touchDataList.Clear();
-			Globals.messageBox = false;
-			
-		}
-
-	}
-
-
-// ----------
-	
-public class fileList
-{
-	 public static Panel background = null;
-	public static PopupListItemCollection popItem;
-	public static PopupList popList;
-	public static ListPanelItem lItem;
-	public static ListPanel lPanel;
-	public  static Panel panel;
-	public  static UIColor buttonColour;
-	public static string fileProcessType;
-	public static ListSectionCollection section;
-	public static  List<FileAccess.fileData> file;
-	public static bool OKToSave = false;
-
-	//---
-	public string getFileName(int index )
-	{
-		
-		// For a save list, index 0 is the generated new-file entry.
-		return file[index].fileName;
-	}
-
-
-	//---
-	public fileList( ref Scene UIScene, string processTitle, string processID , UIColor colr)
-	{
-		jConsole.WriteLine("Create File List Widget");
-
-		file = new List<FileAccess.fileData>();
-		OKToSave = false;
-		int i;
-//------------
-
-	if (processID != "LOADTUTORIAL")
-	{
-
-		for (i = 0; i < FileAccess.sketchFileInfo.file.Count; i++)
-		{
-			// Reads as (DELETE and deletable) or not DELETE, because && binds tighter than ||.
-			// Every process except DELETE lists all files.
-			if (processID == "DELETE" && FileAccess.sketchFileInfo.file[i].deletableFlag || processID != "DELETE")
-			{
-				FileAccess.fileData f = new FileAccess.fileData();
-				f.fileName = FileAccess.sketchFileInfo.file[i].fileName;
-				f.lastWrite = FileAccess.sketchFileInfo.file[i].lastWrite;
-				f.title = FileAccess.sketchFileInfo.file[i].title;
-				file.Add(f);
-			}
-			else
-			{
-				jConsole.WriteLine("file is not deletable:" + FileAccess.sketchFileInfo.file[i].fileName );
-			}
-		}
-	}
-	else
-	{
-		for (i = 0; i < FileAccess.tutorialFileInfo.file.Count; i++)
-		{
-			FileAccess.fileData f = new FileAccess.fileData();
-			f.fileName = FileAccess.tutorialFileInfo.file[i].fileName;
-			f.title = FileAccess.tutorialFileInfo.file[i].title;
-			f.info = FileAccess.tutorialFileInfo.file[i].info;
-			file.Add(f);
-		}
-
-	}		
-
-
-		if (processID == "SAVE")
-		{
-
-			// The index is padded to five digits, e.g. 42 becomes "00042".
-			string fileNo = Globals.fileIndex.ToString("00000");
-			string tempFileName = "";
-			bool tempFileNameCollision = false;
-			// The loop asks for names until one has no match by base name among the listed files.
-			// It ends only if GenerateFileName can give a different name on a later call.
-			do
-			{
-				tempFileNameCollision = false;
-				tempFileName = FileAccess.GenerateFileName( Globals.SaveRootFolder + "/UserData/" + fileNo + "_Trellis");
-				string baseTempFileName = System.IO.Path.GetFileName( tempFileName ); 
-				jConsole.WriteLine("Unique filename:" + baseTempFileName);
-
-				for (i = 0; i < file.Count; i++)
-				{
-					string temp = System.IO.Path.GetFileName( file[i].fileName );
-					jConsole.WriteLine("compare:" + temp);
-					if (temp == baseTempFileName)
-					{
-						tempFileNameCollision = true;
-					}
-				}
-
-			}
-			while (tempFileNameCollision);
-
-			//  inserts new file title at beginning of file list array
-
-			FileAccess.fileData newFile = new FileAccess.fileData();
-			newFile.fileName = tempFileName;
-			newFile.lastWrite = "(new file)";
-			newFile.title = "(new file)";
-			// Putting the new entry at the front makes row 0 the editable save-new slot, which
-			// ListItemUpdater and the SAVE handlers rely on.
-			file.Insert( 0 , newFile );
-
-		}
-
-//----------
-		ListSectionCollection section = new ListSectionCollection();
-		// The section is sized after the insert so that it counts the new-file row.
-		section.Add(new ListSection("Section1", file.Count) );
-		fileList.section = section;
-
-		fileProcessType = processID;
-		buttonColour = colr;
-		
-		background= new Panel();
-		// The layout is offset 115 units to the right of the screen origin.
-		background.SetPosition( 115, 0 );
-		background.Width =  Globals.actualScreenWidth;
-		background.Height = Globals.actualScreenHeight;
-		background.BackgroundColor = new UIColor(0.0f, 0.0f, 0.0f, 0.0f);
-		UIScene.RootWidget.AddChildLast( background );
-
-
-		//-----
-		float width = Globals.actualScreenWidth*0.55f;
-		float filenameHeight = Globals.actualScreenHeight*0.1f;	
-		float height = Globals.actualScreenHeight*1.0f;
-		float X = 0.0f;
-		float Y = 0.0f;
-						
-		panel = new Panel();
-		panel.SetPosition( X, Y );
-		panel.Width = width;
-		panel.Height = height;
-		panel.BackgroundColor = new UIColor(0.0f, 0.0f, 0.0f, 0.3f);
-		background.AddChildLast( panel );
-						
-		Label title = new Label();
-		title.SetPosition( 0, 0 );
-		title.Width = width;
-		title.Height = filenameHeight;
-		title.Text = processTitle;
-		title.Font = JPGraphics.JPFont_Letters;
-		title.TextColor = new UIColor(0.0f, 0.5f, 1.0f, 1.0f);
-		title.HorizontalAlignment = HorizontalAlignment.Center;
-		panel.AddChildLast( title );
-		
-		lPanel = new ListPanel();
-		lItem = new ListPanelItem();
-		// The list name carries processID. The item creator passes it on, but the items read the
-		// static fileProcessType, which is assigned above.
-		lPanel.Name = processID;
-		lPanel.ScrollBarVisibility = ScrollBarVisibility.ScrollingVisible;
-		lPanel.BackgroundColor =new UIColor( 0.0f, 0.0f, 0.0f,1.0f);
-		lPanel.Width = width-20;
-		lPanel.Height = height-10-filenameHeight;
-		lPanel.SetPosition( 10,filenameHeight);
-		lPanel.SetListItemCreator(new ListItemCreator(ListItemCreator));
-		lPanel.SetListItemUpdater(new ListItemUpdater(ListItemUpdater));
-		lPanel.Sections = section;
-		lPanel.TouchEventReceived += listPanelReceive;
-		lPanel.ShowSection = false;
-		lPanel.ShowItemBorder = true;
-		lPanel.Visible = true;
-
-		// Rows are built before the panel is attached and the fades start.
-		lPanel.UpdateItems();
-
-
-		panel.AddChildLast(lPanel);
-
-		float effectDuration = 500.0f;
-		FadeInEffect eff = new FadeInEffect( lPanel, effectDuration);
-		eff.Start();
-
-		eff = new FadeInEffect( background, effectDuration);
-		eff.Start();
-
-		eff = new FadeInEffect( panel, effectDuration);
-		eff.Start();
-
-	}
-
-
-
-	//---
-	public void close( ref Scene UIScene)
-	{	
-		// A null background means the list is already closed, so a second call does nothing.
-		if (background != null)
-		{
-			UIScene.RootWidget.RemoveChild(background);
-			Globals.playInfo.touchDataList.Clear();
-			Globals.fileMenu = null;
-			background = null;
-		}
-	}
-	
-	//---
-
-	 private class MyListPanelItem : ListPanelItem
-	{
-	private const float margin = 5.0f;
-	private Label label1;
-	public Label label2;
-	public  EditableText text;
-        public  Button[] imageButton;
-	
-		public MyListPanelItem(float itemWidth, float itemHeight, string processType )
-		{
-		
-			Width	= itemWidth;
-			Height	= itemHeight;
-		
-			imageButton = new Button[3];
-		
-			label1 = new Label();
-			label1.X				= 5;
-			label1.Y				= -11;
-			label1.Width				= itemWidth;
-			label1.Height				= itemHeight-10;
-			label1.HorizontalAlignment		= HorizontalAlignment.Left;
-			AddChildLast( label1 );	
-		
-			imageButton[0] = new Button();
-			imageButton[0].Text					= "";
-			imageButton[0].X 					= 0;
-			imageButton[0].Y 					= 0;
-			imageButton[0].Width 				= itemWidth;
-			imageButton[0].Height 				= itemHeight;
-			imageButton[0].Style 				= ButtonStyle.Default;
-			imageButton[0].BackgroundFilterColor = new UIColor(1.0f, 1.0f, 1.0f, 0.8f);
-			imageButton[0].VerticalAlignment	= VerticalAlignment.Middle;
-
-			label2 = new Label();
-			label2.HorizontalAlignment				= HorizontalAlignment.Right;
-			label2.X 				= 0;
-			label2.Y 				= itemHeight - itemHeight*0.4f;
-			label2.Width 			= itemWidth*0.2f;
-			label2.Height 			= itemHeight*0.3f;
-			label2.Font				= JPGraphics.JPFont_Letters;
-			label2.Text 			= "name";
-			label2.Visible 			= false;
-			AddChildLast( label2 );
-	
-			
-			if (fileProcessType == "DELETE")
-			{
-				imageButton[0].ButtonAction	+= fileButtonDELETE_EventHandler;	
-			}
-			else if (fileProcessType == "LOAD")
-			{
-				imageButton[0].ButtonAction	+= fileButtonLOAD_EventHandler;		
-			}
-			else if (fileProcessType == "SAVE")
-			{
-				imageButton[0].ButtonAction	+= fileButtonSAVE_EventHandler;		
-			}
-			else if (fileProcessType == "LOADTUTORIAL")
-			{
-				imageButton[0].ButtonAction	+= fileButtonLOADTUTORIAL_EventHandler;		
-			}
-
-
-			// The button is added after label1, so it draws over it.
-			AddChildLast( imageButton[0] );
-			
-
-			text = new EditableText();
-			text.HorizontalAlignment 		= HorizontalAlignment.Right;
-			text.Y 					= itemHeight - itemHeight*0.4f;
-			text.X 					= itemWidth - itemWidth*0.7f;
-			text.Width 				= itemWidth*0.65f;
-			text.Height 			= itemHeight*0.3f;
-			text.Text				= "Enter Filename";
-			text.Visible 			= false;
-			// Typing in the filename box runs textChanged_Callback, which can open the save dialog
-			// directly.
-			text.TextChanged += textChanged_Callback;
-			AddChildLast( text );
-		}
-		public string Text1
-		{
-		get
-		{
-			return label1.Text;
-		}
-		set
-		{
-			label1.Text = value;
-		}
-		}
-		public string Text2
-		{
-		get
-		{
-			return label2.Text;
-		}
-		set
-		{
-			label2.Text = value;
-		}
-		}
-	}
-	
-
-	public void ListItemUpdater(ListPanelItem item)
-	{
-		if (item is MyListPanelItem)
-		{
-			MyListPanelItem getItem = item as MyListPanelItem;
-			// Odd rows are dimmed: 0.82 on even rows becomes 0.82*0.45 ≈ 0.37 on odd rows. The
-			// process branches below then replace this colour.
-			getItem.BackgroundColor = new UIColor(0.82f*(1.0f-0.55f*(item.Index % 2)), 0.92f, 0.12f, 1.0f);
-
-			if (fileProcessType == "DELETE")
-			{
-				getItem.BackgroundColor = new UIColor(0.82f*(1.0f-0.55f*(item.Index % 2)), 0.12f, 0.12f, 1.0f);
-			}
-			else if (fileProcessType == "LOAD")
-			{
-				getItem.BackgroundColor = new UIColor(0.12f, 0.12f, 0.82f*(1.0f-0.55f*(item.Index % 2)), 1.0f);
-			}
-			else if (fileProcessType == "SAVE")
-			{
-				getItem.BackgroundColor = new UIColor(0.12f, 0.12f, 0.82f*(1.0f-0.55f*(item.Index % 2)), 1.0f);
-				
-				
-				// Rows are reused as the list scrolls, so the filename box is reset on every
-				// update and not only when it is shown.
-				if (item.Index ==0)
-				{
-					getItem.imageButton[0].VerticalAlignment	= VerticalAlignment.Top;
-					getItem.text.Visible = true;
-					getItem.label2.Visible = true;
-				}
-				else
-				{
-					getItem.imageButton[0].VerticalAlignment	= VerticalAlignment.Middle;
-					getItem.text.Visible = false;
-					getItem.label2.Visible = false;
-				}
-				
-			}
-			else if (fileProcessType == "LOADTUTORIAL")
-			{
-				getItem.BackgroundColor = new UIColor(0.12f, 0.82f*(1.0f-0.55f*(item.Index % 2)), 0.82f, 1.0f);
-			}
-
-
-			getItem.Text1 = (1+item.Index).ToString();
-	
-			// The leading newline sits the title below the top of the button, which leaves room
-			// for the filename box on row 0.
-			getItem.imageButton[0].Text =  "\n" + file[item.Index].title;
-
-	
-			// The row index is stored as the button name; the button handlers parse it back to
-			// find the file.
-			getItem.imageButton[0].Name =  item.Index.ToString();
-		
-		}
-	}
-	
-	// List item creator
-	public static ListPanelItem ListItemCreator()
-	{
-		// About 4.5 rows fit in the visible panel height.
-		return new MyListPanelItem(lPanel.Width, lPanel.Height/4.5f, lPanel.Name);
-	}
-
-	// ---
-
-
-    public static void listPanelTouch(object sender, TouchEventArgs e)
-     {
-		jConsole.WriteLine("hit");
-	}
-
-    public static void listPanelReceive(object sender, TouchEventArgs e)
-     {
-		Globals.playInfo.touchDataList.Clear();
- 	}
-	
-	//---
-    public static void textChanged_Callback(object sender, TextChangedEventArgs e)
+	public class tutorialScreenFlash
     {
-	    EditableText w = sender as EditableText;
-
-		// Names over 20 characters are rejected and the old text is put back. The handler is
-		// detached while doing so, so the restore does not call it again.
-		if (e.NewText.Length > 20)
-		{
-			// cancel with error
-			w.TextChanged -= textChanged_Callback;
-			w.Text = e.OldText;
-			w.TextChanged += textChanged_Callback;
-
-			messageBox mbox = new messageBox();
-
-			mbox.lPanel = lPanel;
-			mbox.file = file;
-			mbox.index = 0;
-			mbox.create("Error", "File name is too long:\n\nName:" + e.NewText + "\n\nIt must be 20 characters or less", Sce.PlayStation.HighLevel.UI.MessageDialogStyle.Ok, "ERROR");
-
-
-		}
-		else if (w.Text.Length > 0)
-		{
-			OKToSave = true;
-
-			Globals.saveFileName = w.Text;
-
-			messageBox mbox = new messageBox();
-			mbox.lPanel = lPanel;
-			mbox.file = file;
-			mbox.index = 0;
-			mbox.create("Save", "Save new file?\n\nName:" + e.NewText, Sce.PlayStation.HighLevel.UI.MessageDialogStyle.OkCancel, "SAVE");
-		}
-		else if (w.Text.Length == 0)
-		{
-			// Emptying the box puts the prompt text back and blocks saving to the new-file row.
-			w.TextChanged -= textChanged_Callback;
-			w.Text = "Enter Filename";
-			w.TextChanged += textChanged_Callback;
-			OKToSave = false;
-		}
-		
+        public float xPos;
+        public float yPos;
+        public float startMs;
+        public float lengthMs;
     }
 	
-	//---
- 	public static void fileButtonSAVE_EventHandler(object sender, TouchEventArgs e)
-    	{
-		Button w = sender as Button;
-		int i = System.Convert.ToInt32( w.Name );
+    public static class tutorial
+    {
+        public static class widget
+        {
+            public static string instrumentSelect = "instrumentSelect";
+            public static string instrumentButton = "instrumentButton";
+            public static string echoSelect = "echoSelect";
+            public static string soloSelect = "soloSelect";
+            public static string echoButton = "echoButton";
+
+            public static string tempoSlider = "tempoSlider";
+            public static string transposeSlider = "transposeSlider";
+            public static string matrixCell = "matrixcell" ;
+            public static string matrixBit = "matrixbit";
+            public static string menuSelect = "menuselect" ;
+            public static string exitMatrixEditor = "exitMatrixEditor";
+            public static string exitPalettePlayer = "exitPalettePlayer";
+            public static string loopButton = "loopButton";
+            public static string automation = "automation";
+            public static string editMatrixModeButton = "editMatrixModeButton";
+
+            public static string toggleCellOnOff = "toggleCellOnOff";
+
+            public static string matrixVolume = "matrixVolume";
+
+            public static string closeEchoMenu = "closeEchoMenu";
+            public static string closeInstMenu = "closeInstMenu";
+        }
+
+        public static class action
+        {
+            public static string press = "press";
+            public static string release = "release";
+            public static string on = "on";
+            public static string off = "off";
+            public static string volume = "volume";
+            public static string exitScreen = "exitScreen";
+            public static string doNothing = "nop";
+        }
+
+
+        public static string requestTutorialLoad = "";
+        public static bool createTutorial = false;
+        public static bool replayMode = false;
+        public static bool testMode = false;
+        public static int count;
+        public static int processIndex = 0;
+        public static Stopwatch tTimer;
+        public static Stopwatch replayTimer;
+        public static bool createFlag = false;
+        public static float totalLengthMs = 0;
+        public static float oldTime = 0;
+        
+        public static List<tutorialScreenFlash> tutorialScreenFlashList;
+		public static tutorialInfoList tInfo;
+       
+        public static void init()
+        {
+            tInfo = new tutorialInfoList();
+            tInfo.tList = new List<tutorialInfo>();
+            count = 0;
+            tTimer = new Stopwatch();
+            tutorialScreenFlashList = new List<tutorialScreenFlash>();
+            replayTimer = new Stopwatch();
+            
+        }
 		
-		// The new-file row does nothing until a valid filename has been entered.
-		if (i == 0 && !OKToSave) { return; }
+        public static void startReplay()
+        {
+            createTutorial = false;
+            replayMode = true;
+            processIndex = 0;
 
-		Globals.playInfo.touchDataList.Clear();
+            // The replay ends when the last entry's start plus length is reached, so this assumes
+            // at least one recorded entry; an empty list throws here.
+            totalLengthMs = tInfo.tList[tInfo.tList.Count-1].startTimeMs + tInfo.tList[tInfo.tList.Count-1].lengthTimeMs;
+            replayTimer.Reset();
+            replayTimer.Start();
 
-		jConsole.WriteLine("Save Filename: " + file[i].fileName);
-
-		messageBox mbox = new messageBox();
-		mbox.lPanel = lPanel;
-		mbox.file = file;
-		mbox.index = i;
-
-		if (i != 0)
-			mbox.create("Save", "Overwrite file?", Sce.PlayStation.HighLevel.UI.MessageDialogStyle.OkCancel, "SAVE");
-		else
-			mbox.create("Save", "Save new file?\n\nName:" + Globals.saveFileName, Sce.PlayStation.HighLevel.UI.MessageDialogStyle.OkCancel, "SAVE");
-	}
-	//---
-    	public static void fileButtonLOADTUTORIAL_EventHandler(object sender, TouchEventArgs e)
-     	{
-		Globals.playInfo.touchDataList.Clear();
-		Button w = sender as Button;
-		int i = System.Convert.ToInt32( w.Name );
-
-		jConsole.WriteLine("Load Filename: " + file[i].fileName);
-
-		messageBox mbox = new messageBox();
-
-		mbox.lPanel = lPanel;
-		mbox.file = file;
-		mbox.index = i;
-		mbox.create("Load", "Load Tutorial file?", Sce.PlayStation.HighLevel.UI.MessageDialogStyle.OkCancel, "LOADTUTORIAL");
-		 
-	}
-	// ---
-    	public static void fileButtonLOAD_EventHandler(object sender, TouchEventArgs e)
-     	{
-		Globals.playInfo.touchDataList.Clear();
-		Button w = sender as Button;
-		int i = System.Convert.ToInt32( w.Name );
-
-		jConsole.WriteLine("Load Filename: " + file[i].fileName);
-
-		messageBox mbox = new messageBox();
-
-		mbox.lPanel = lPanel;
-		mbox.file = file;
-		mbox.index = i;
-		mbox.create("Load", "Load file?", Sce.PlayStation.HighLevel.UI.MessageDialogStyle.OkCancel, "LOAD");
-		 
-	}
-	// ---
-	public static int cnt = 0;
-    	public static void fileButtonDELETE_EventHandler(object sender, TouchEventArgs e)
-     	{
-		Globals.playInfo.touchDataList.Clear();
-		Button w = sender as Button;
-		int i = System.Convert.ToInt32( w.Name );
+            
+        }
 		
-		jConsole.WriteLine("Delete: Filename: " + file[i].fileName);
-
-		messageBox mbox = new messageBox();
+        public static void startRecord()
+        {
+            tInfo.tList.Clear();
+            count = 0;
+            createFlag = false;
+            createTutorial = true;
+            replayMode = false;
+            tTimer.Reset();
+            tTimer.Start();
+        }
 		
-		mbox.lPanel = lPanel;
-		mbox.file = file;
-		mbox.index = i;
-		mbox.create("Delete", "Delete file?", Sce.PlayStation.HighLevel.UI.MessageDialogStyle.OkCancel, "DELETE");
+        public static bool processReplay()
+        {
+			
+            if (replayMode == false)
+            {
+                processFlashList();
+                return false;
+            }
+            if (processIndex >= tInfo.tList.Count)
+            {
+                replayMode = false; // finished tutorial
+                return true;
+            }
+            int state = tInfo.tList[processIndex].state;
+            float startTimeMs = tInfo.tList[processIndex].startTimeMs;
+			
+            // oldTime only mirrors the start time of the entry being processed and is not read in
+            // this method.
+            oldTime = startTimeMs;
+			
+            tutorialInfo ti = tInfo.tList[processIndex];
+            // State 0 means waiting for the start time; once reached the entry moves to state 1
+            // and is handled in the same call, without waiting a frame.
+            if (state == 0)
+            {
+                if (replayTimer.ElapsedMilliseconds >= startTimeMs)
+                {
+                    tInfo.tList[processIndex].state = 1;
+                    state = 1;
+                }
+            }
+            if (state == 1)
+            {
+                bool doneFlag = true;
+                float timeLength = tInfo.tList[processIndex].lengthTimeMs;
+                float timePosn = 1.0f;
+                // A negative length skips the slide, so doneFlag stays true and the action runs
+                // once with timePosn 1.
+                if (timeLength >= 0)
+                {
+                    float endTime = timeLength + startTimeMs;
+                    if (replayTimer.ElapsedMilliseconds >= endTime)
+                    {
+                        addFlash(ti.xEndPos, ti.yEndPos, 1000f, endTime);
+                    }
+                    else
+                    {
+                        // timePosn is the fraction of the slide done, e.g. 250 ms into a 1000 ms
+                        // slide gives 0.25, a quarter of the way from start to end position.
+                        timePosn = replayTimer.ElapsedMilliseconds - startTimeMs;
+                        timePosn = timePosn / timeLength;
+                        // The names ypos and xpos are swapped, but the values stay x then y, and
+                        // are passed in that order as the flash's x and y.
+                        float ypos = (1 - timePosn) * ti.xPos + timePosn * ti.xEndPos;
+                        float xpos = (1 - timePosn) * ti.yPos + timePosn * ti.yEndPos;
+                        // A flash is added every frame of a slide, which leaves a trail of
+                        // circles; 1/0.004 is 250 ms, halved to 125 ms by addFlash.
+                        addFlash(ypos, xpos, 1/0.004f, endTime);
+                        doneFlag = false;
+                    }
+                }
+                processTutorialFunction(ti, doneFlag, timePosn);
+                if (doneFlag == true)
+                {
+                    // The state goes back to 0 so the same list can be replayed again from the
+                    // start.
+                    tInfo.tList[processIndex].state = 0; // reset
+                    processIndex++;
+                }
+            }
+            processFlashList();
+            return false;
+        }
 
-	}
+        /// <summary>
+        /// Called every frame while an entry is active, with doneFlag false during a slide and true
+        /// on its last call, so one-shot actions such as screen swaps check doneFlag.
+        /// </summary>
+        static public void processTutorialFunction(tutorialInfo ti, bool doneFlag, float delta)
+        {
+            // delta - how far into the slide we are ( 0..1 )
 
+            if (ti.widgetToProcess == tutorial.widget.toggleCellOnOff)
+            {
+                // A toggle is taken once, on the entry's last call.
+                if (doneFlag == true)
+                {
+                    int index = Convert.ToInt32(ti.val[0]);
+                    PaletteScreen.toggleMatrixOnOff(Globals.playInfo, index);
+                }
+            }
+            else if (ti.widgetToProcess == tutorial.widget.matrixVolume)
+            {
+                int index = Convert.ToInt32(ti.val[0]);
+                double startVol = Convert.ToDouble(ti.val[1]);
+                double endVol = Convert.ToDouble(ti.val[2]);
+                double vol = (startVol * (1 - delta)) + (endVol * delta);
+                PaletteScreen.setMatrixVolume(Globals.playInfo,index, (float)vol);
+            }
+            else if (ti.widgetToProcess == tutorial.widget.tempoSlider)
+            {
+                double startTempo = Convert.ToDouble(ti.val[0]);
+                double endTempo = Convert.ToDouble(ti.val[1]);
+                // Casting to int truncates, so the BPM moves in whole steps; the slider and tempo
+                // are only updated when that whole value changes.
+                int tempo = (int)(startTempo * (1 - delta) + (endTempo * delta));
+                int oldTempo = Globals.playInfo.dataToSave.livePlay.BPM;
+                if (oldTempo != tempo)
+                {
+                    float ypos = ti.yStartPos * (1 - delta) + ti.yEndPos * delta;
+                    // The slider handle position counts up from the slider's bottom edge, so it is
+                    // turned into a screen y by subtracting it from y + h.
+                    ypos = (paletteDisplayInfo.sliderList[0].y + paletteDisplayInfo.sliderList[0].h) - ypos;
+                    paletteDisplayInfo.sliderList[0].handleYPos = (int)ypos;
+                    audioUpdateClass.setTempo(tempo);
+                }
+            }
+            else if (ti.widgetToProcess == tutorial.widget.exitPalettePlayer)
+            {
+                if (doneFlag == true)
+                {
+                    int destScreen = Convert.ToInt32(ti.val[0]);
+                    PaletteScreen.initScreenSwap(Globals.playInfo, destScreen);
+                }
+            }
+            else if (ti.widgetToProcess == tutorial.widget.exitMatrixEditor)
+            {
+                if (doneFlag == true)
+                {
+                    int destScreen = Convert.ToInt32(ti.val[0]);
+                    PaletteScreen.initScreenSwap(Globals.playInfo, destScreen);
+                }
+            }
 
+            else if (ti.widgetToProcess == tutorial.widget.matrixBit)
+            {
+                MatrixInfo mi = Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.mei];
+                uint y = Convert.ToUInt32(ti.val[0]);
+                uint x = Convert.ToUInt32(ti.val[1]);
+                int oldStatus = mi.matrixArray[y][x].status;
+                if (ti.startAction == tutorial.action.on)
+                {
+                    // ActiveCount is only changed when the status really changes, so replaying the
+                    // same on or off twice keeps the count right.
+                    mi.matrixArray[y][x].status = 1;
+                    if (oldStatus != 1)
+                    {
+                        mi.ActiveCount++;
+                    }
+                }
+                else if (ti.startAction == tutorial.action.off)
+                {
+                    mi.matrixArray[y][x].status = 0;
+                    if (oldStatus != 0)
+                    {
+                        mi.ActiveCount--;
+                    }
+                }
 
-}
+            }
+            else if (ti.widgetToProcess == tutorial.widget.transposeSlider)
+            {
+                double sourcePosn = Convert.ToDouble(ti.val[0]);
+                double destPosn = Convert.ToDouble(ti.val[1]);
+                int transposeVal = (int)(sourcePosn * (1 - delta) + destPosn * delta);
+                jConsole.WriteLine("source:" + sourcePosn + " dest:" + destPosn);
+                float ypos = ti.yStartPos * (1 - delta) + ti.yEndPos * delta;
+                ypos = (matrixDisplayInfo.sliderList[0].y + matrixDisplayInfo.sliderList[0].h) - ypos;
+                matrixDisplayInfo.sliderList[0].handleYPos = (int)ypos;
+                matrixDisplayInfo.sliderList[0].current = transposeVal;
+                Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.mei].transpose = transposeVal;
+            }
+            else if (ti.widgetToProcess == tutorial.widget.automation)
+            {
+                // automation data slider
+                MatrixInfo mi = Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.mei];
+                uint sourceVal = Convert.ToUInt32(ti.val[0]);
+                uint destVal = Convert.ToUInt32(ti.val[1]);
+                // val[0] is the index into automationData and val[1] the value stored there.
+                mi.automationData[(int)sourceVal] = destVal;
+            }
+            else if (ti.widgetToProcess == tutorial.widget.editMatrixModeButton)
+            {
+                // Notes/Automation button at top of Matrix Editor
+                int editVal = Convert.ToInt32(ti.val[0]);
+                if (editVal == Globals.EDIT_AUTOMATION)
+                {
+                    Globals.playInfo.automationSwitch = true;
+                }
+                else
+                {
+                    Globals.playInfo.automationSwitch = false;
+                }
+                Globals.editType = editVal;
+            }
+            else if (ti.widgetToProcess == tutorial.widget.loopButton)
+            {
+                bool loopFlag = Convert.ToBoolean(ti.val[0]);
+                jConsole.WriteLine("loop: " + loopFlag);
+                MatrixInfo mi = Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.mei];
+                mi.onceOffFlag = loopFlag;
+            }
+            else if (ti.widgetToProcess == tutorial.widget.instrumentButton)
+            {
+                jConsole.WriteLine("Create");
 
-	/// <summary>
-	/// Vertical slider that sets transpose for the cell at Globals.playInfo.mei, in the range -24
-	/// to +12.
-	/// </summary>
-	public class transposeSlider
-	{
-		public static Panel panel;
-		public static Slider slider;
+                // Any open menu is closed before a new one is made, so only one instrument menu is
+                // ever held in Globals.
+                if (Globals.instrumentsMenu != null)
+                {
+                    Globals.instrumentsMenu.close(ref Globals.playInfo.UIScene);
+                    Globals.instrumentsMenu = null;
+                }
 
-		public void close( ref Scene UIScene)
-		{	
-		if (panel != null)
-		{
-			UIScene.RootWidget.RemoveChild(panel);
-			panel = null;
-		}
-		}
+                InstrumentsMenu iMenu = new InstrumentsMenu(ref Globals.playInfo.UIScene, "Instruments", "INST1",
+                    new UIColor(1f, 0f, 0f, 1f), 0, 0, (int)(Globals.actualScreenWidth * 0.5f), (int)(Globals.actualScreenHeight * 1.0f), 0, 0, 100, (int)(Globals.actualScreenHeight * 1.0f));
+                Globals.instrumentsMenu = iMenu;
+            }
+            else if (ti.widgetToProcess == tutorial.widget.instrumentSelect)
+            {
+                int index = Convert.ToInt32(ti.val[0]);
+                double height = Convert.ToDouble(ti.val[1]);
+                double scrollPanelPosRaw = Convert.ToDouble(ti.val[2]);
+                // The list is scrolled by the gap between the row's top (index times row height)
+                // and the recorded scroll position, which brings the chosen row into view.
+                double wp = (index * height);
+                double delta2 = wp - scrollPanelPosRaw;
 
+                jConsole.WriteLine("Scroll panel:" + delta2);
+                Globals.instrumentsMenu.lPanel2.Move((float)-delta2);
 
-		public transposeSlider(ref Scene UIScene, string processTitle, string processID, UIColor colr, int xOffset, int yOffset, int width, int height, int backX, int backY, int backWidth, int backHeight)
-		{
+                MatrixInfo mi = Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.mei];
+                mi.instrument = index;
 
-		panel = new Panel();
-		panel.SetPosition( backX, backY );
-		// The panel is twice the slider width plus the offset, so the slider fits with a margin.
-		// The backWidth and backHeight values are not used for the size.
-		panel.Width = width*2 + xOffset;
-		panel.Height = height + yOffset;
-		panel.BackgroundColor = new UIColor(0.6f, 0.0f, 0.0f, 0.0f);
-		UIScene.RootWidget.AddChildLast( panel );
+            }
+            else if (ti.widgetToProcess == tutorial.widget.closeInstMenu)
+            {
+                jConsole.WriteLine("closeinst");
+                // close
+                if (Globals.instrumentsMenu != null)
+                {
+                    jConsole.WriteLine("Close");
+                    Globals.instrumentsMenu.close(ref Globals.playInfo.UIScene);
+                    Globals.instrumentsMenu = null;
+                }
+            }
+            else if (ti.widgetToProcess == tutorial.widget.echoButton)
+            {
+                jConsole.WriteLine("Create");
 
-		slider = new Slider();
-		slider.SetPosition( xOffset, yOffset);
-		slider.Orientation = SliderOrientation.Vertical;
-		slider.Width = width;
-		slider.Height = height;
-		slider.FillValue = true;
-		slider.MinValue = -24;
-		slider.MaxValue = 12;
-		MatrixInfo mi = Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.mei];
-		slider.Value = mi.transpose;
-		slider.ValueChanging += updateSlider;					
-		panel.AddChildLast	( slider );	
+                if (Globals.effectsMenu != null)
+                {
+                    Globals.effectsMenu.close(ref Globals.playInfo.UIScene);
+                    Globals.effectsMenu = null;
+                }
+
+                EffectsMenu iMenu = new EffectsMenu(ref Globals.playInfo.UIScene, "Effects", "EFFECTS",
+                    new UIColor(1f, 0f, 0f, 1f), 0, 0, (int)(320), (int)(Globals.actualScreenHeight * 1.0f), 0, 0, 100, (int)(Globals.actualScreenHeight * 1.0f));
+                Globals.effectsMenu = iMenu;
+            }
+            else if (ti.widgetToProcess == tutorial.widget.echoSelect)
+            {
+                int index = Convert.ToInt32(ti.val[0]);
+                double height = Convert.ToDouble(ti.val[1]);
+                double scrollPanelPosRaw = Convert.ToDouble(ti.val[2]);
+                double wp = (index * height);
+                double delta2 = wp - scrollPanelPosRaw;
+
+                jConsole.WriteLine("Scroll panel:" + delta2);
+                Globals.effectsMenu.lPanel2.Move((float)-delta2);
+
+                MatrixInfo mi = Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.mei];
+                mi.FXType = index;
+
+            }
+            else if (ti.widgetToProcess == tutorial.widget.closeEchoMenu)
+            {
+                jConsole.WriteLine("close1");
+                // close
+                if (Globals.effectsMenu != null)
+                {
+                    jConsole.WriteLine("Close");
+                    Globals.effectsMenu.close(ref Globals.playInfo.UIScene);
+                    Globals.effectsMenu = null;
+                }
+            }
+			
+        }
 		
+        public static void addFlash(float x, float y, float lengthMS, float startMs)
+        {
+            tutorialScreenFlash tsf = new tutorialScreenFlash();
+            tsf.xPos = x;
+            tsf.yPos = y;
+            // Only half the given length is kept as the flash lifetime, and startMs is ignored in
+            // favour of the app stopwatch, so flashes are timed from when they are added.
+            tsf.lengthMs = lengthMS/2;
+            tsf.startMs = Globals.playInfo.stopwatch.ElapsedMilliseconds;
+            tutorialScreenFlashList.Add(tsf);
+        }
 
-		float effectDuration = 500.0f;
-		FadeInEffect eff = new FadeInEffect( panel, effectDuration);
-		eff.Start();
+        public static void processFlashList()
+        {
+            for (int i = 0; i < tutorialScreenFlashList.Count; i++)
+            {
+                tutorialScreenFlash tf = tutorialScreenFlashList[i];
+                float ems = Globals.playInfo.stopwatch.ElapsedMilliseconds - tf.startMs ;
+                // Entries are removed while looping, so i is stepped back to not skip the item
+                // that moves into this slot.
+                if (ems > tf.lengthMs)
+                {
+                    tutorialScreenFlashList.RemoveAt(i);
+                    i--;
+                    continue;
+                }
 
-		eff = new FadeInEffect( slider, effectDuration);
-		eff.Start();
+                // The longer it has been alive, the larger and fainter the flash
+                float scaleFactor = ems / tf.lengthMs;
 
-		}
+                // The circle grows from 0 to 150 pixels and stays centred on the touch point,
+                // while its green and blue fade to leave red and alpha drops to 0.75.
+                float w = scaleFactor * 150;
+                float h = scaleFactor * 150;
 
-		public static void updateSlider(object sender, SliderValueChangeEventArgs e)
-      {
-		Globals.playInfo.touchDataList.Clear();
-		Slider s = sender as Slider;
-		MatrixInfo mi = Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.mei];
-		// The slider value is truncated to a whole number of steps on every move.
-		mi.transpose = (int)s.Value;
-      }
+                float x = tf.xPos-w/2;
+                float y = tf.yPos - h/2;
 
+                float redGreen = 1.0f * (1 - scaleFactor);
+                Globals.playInfo.spriteSheets[4].addSprite("Circle3", (int)x, (int)y, (uint)w, (uint)h, new UIColor(1, redGreen, redGreen, 1 - scaleFactor / 4), 0);
 
+            }
+        }
+		
+        /// <summary>
+        /// Only one entry can be open at a time; it must be closed by finishEntry before the next
+        /// one starts, and the return value is the index of the new entry.
+        /// </summary>
+        public static int createEntry(float xpos, float ypos, string widgetToProcess, string startAction)
+        {
+            // Returns 0 outside recording, which is also a valid entry index.
+            if (createTutorial == false) return 0;
+            if (createFlag == true)
+            {
+                jConsole.WriteLine("ERROR - Haven't finished creating previous entry!");
+                return -1;
+            }
+            long ElapsedMilliseconds = tTimer.ElapsedMilliseconds;
+            tutorialInfo ti = new tutorialInfo();
+            ti.init(widgetToProcess, startAction, xpos, ypos, ElapsedMilliseconds);
+            tInfo.tList.Add(ti);
+            createFlag = true;
+            return count;
+        }
+        /// <summary>
+        /// A value is only added when index equals the current count of values, so values must be
+        /// given in order; an index already filled is left unchanged.
+        /// </summary>
+        public static void modifyValue(float val, int index)
+        {
+            if (createTutorial == false) return;
+            if (createFlag == true)
+            {
+                if (index > tInfo.tList[count].val.Count)
+                {
+                    return;
+                }
+                else if (index == tInfo.tList[count].val.Count)
+                {
+                    addValue(val);
+                }
+            }
+        }
+        public static void addValue(float val)
+        {
+            // Val is a list of optional variables used to paint a picture of widget - e.g. noteOn - what note? 
+            if (createTutorial == false) return;
+            if (createFlag == true)
+            {
+                tInfo.tList[count].val.Add(val);
+            }
+        }
+        public static void setWidget(string widgetToProcess)
+        {
+            if (createTutorial == false) return;
+            if (createFlag == true)
+            {
+                tInfo.tList[count].widgetToProcess = widgetToProcess;
+            }
+        }
+        public static void setEndXY(float xpos, float ypos)
+        {
+            if (createTutorial == false) return;
+            if (createFlag == true)
+            {
+                tInfo.tList[count].xEndPos = xpos;
+                tInfo.tList[count].yEndPos = ypos;
+            }
+        }
+        /// <summary>
+        /// Unlike the other setters this does not check recording mode or an open entry, so count
+        /// must point at an entry in the list.
+        /// </summary>
+        public static void setLength(float len)
+        {
+            tInfo.tList[count].lengthTimeMs = len;
+        }
+        public static void finishEntry(string endAction, float len)
+        {
+            if (createTutorial == false) return;
+            if (createFlag == true)
+            {
 
-	}
+                tInfo.tList[count].endAction = endAction;
+                tInfo.tList[count].lengthTimeMs = len;
+                if (tInfo.tList[count].lengthTimeMs < 0) // endtime before start time
+                {
+                    jConsole.WriteLine("ERROR");
+                }
+                // In test mode the start time is reset to the finish time, so the entry has no
+                // lead-in.
+                if( testMode == true)
+                {
+                    tInfo.tList[count].startTimeMs = tTimer.ElapsedMilliseconds;
+                }
+                tInfo.tList[count].state = 0;
+                jConsole.WriteLine(tInfo.tList[count].startTimeMs + ": " + tInfo.tList[count].widgetToProcess + " - " + tInfo.tList[count].startAction);
+                count++;
+                createFlag = false;
+            }
+        }
+        /// <summary>
+        /// The length is the time from this entry's start until now on the record timer, in
+        /// milliseconds.
+        /// </summary>
+        public static void finishEntry(string endAction)
+        {
+            if (createTutorial == false) return;
+            long ElapsedMilliseconds = tTimer.ElapsedMilliseconds;
+            long startTime = tInfo.tList[count].startTimeMs;
+            finishEntry(endAction, ElapsedMilliseconds - startTime);
+        }
+		
+        public static void saveXML(string fileName, string title, string info)
+        {
+            if (createTutorial == false) return;
 
+            tInfo.title = title;
+            tInfo.info = info;
+            // States are reset to 0 before saving so a reloaded tutorial starts with every entry
+            // waiting.
+            for (int i = 0; i < tInfo.tList.Count; i++)
+            {
+                tInfo.tList[i].state = 0;
+            }
+            string txt = serializeToXML( fileName);
+            jConsole.WriteLine("saving: " + fileName);
+            System.IO.File.WriteAllText(fileName, txt);
+        }
+
+        public static string serializeToXML( string fileName)
+        {
+            XmlSerializer serializer = new XmlSerializer(typeof(tutorialInfoList));
+            StringBuilder output = new StringBuilder();
+
+            using (StringWriter sww = new StringWriter(output))
+            {
+                serializer.Serialize(sww, tInfo);
+                string xmlString = output.ToString();
+                jConsole.WriteLine("text:" + xmlString);
+                return xmlString;
+            }
+
+        }
+        public static tutorialInfoList deSerializeXML(string fileName)
+        {
+
+            string text = System.IO.File.ReadAllText(fileName);
+
+            try
+            {
+                XmlSerializer serializer = new XmlSerializer(typeof(tutorialInfoList));
+                // On bad XML null is returned and tInfo is left as it was; a missing file throws
+                // from ReadAllText before the try.
+                object thing = serializer.Deserialize(new StringReader(text));
+                tutorialInfoList newClassStored = (tutorialInfoList)thing;
+                tInfo = newClassStored;
+                
+                return newClassStored;
+
+            }
+            catch (Exception e)
+            {
+                jConsole.WriteLine("ZK Catch:" + e.Message);
+                return null;
+            }
+        }
+    }
 }
