@@ -61,7 +61,7 @@ namespace MusicMatrix {
 		/// The cell at mIndex is looked up again through its ID. If getIndexUsingID fails, 0 is
 		/// returned.
 		/// </summary>
-		public static float getMatrixVolume( PlaybackInfo playinfo, int mIndex ) {
+		public static float getMatrixVolume( PlaybackInfo playInfo, int mIndex ) {
 			bool res = false;
 			int i = -1;
 			MatrixInfo testMatrix = Globals.playInfo.dataToSave.livePlay.livePlayCellList[ mIndex ];
@@ -97,14 +97,14 @@ namespace MusicMatrix {
 			uint h = 0;
 			uint dw = 0;
 			uint dh = 0;
-			uint boarderSize = 8;
+			uint borderSize = 8;
 
 			// cx and cy are worked out here for the 8-column grid but are not used below.
 			uint cx = (uint) cell % 8;
 			uint cy = (uint) cell / 8;
 
 			LivePlay lp = Globals.playInfo.dataToSave.livePlay;
-			getCellSize( lp, ref w, ref h, ref dw, ref dh, boarderSize );
+			getCellSize( lp, ref w, ref h, ref dw, ref dh, borderSize );
 
 			//setup the laying of the zoom animation
 			paletteDisplayInfo.zoomCurrentPosX = Globals.screenWidth / 2;
@@ -161,7 +161,7 @@ namespace MusicMatrix {
 			uint h = 0;
 			uint dw = 0;
 			uint dh = 0;
-			uint boarderSize = 8;
+			uint borderSize = 8;
 			// onUI is saved before the slider update. A touch that was on the UI when this frame
 			// began is not passed to the cells, even if the slider clears onUI during this frame.
 			bool onUIFlagSave = playInfo.onUI;
@@ -228,8 +228,8 @@ namespace MusicMatrix {
 					// maps a touch to a grid column. A touch left of the grid makes the difference
 					// negative, and the cast to uint turns it into a huge value, so cx fails the
 					// cx < 8 test instead of going negative.
-					uint cx = (uint) (md2.pointX[ pf ] - (int) (boarderSize / 2) - (int)paletteDisplayInfo.xPos ) / w;
-					uint cy = (uint) (md2.pointY[ pf ] - (int) (boarderSize / 2) - (int)paletteDisplayInfo.yPos ) / h;
+					uint cx = (uint) (md2.pointX[ pf ] - (int) (borderSize / 2) - (int)paletteDisplayInfo.xPos ) / w;
+					uint cy = (uint) (md2.pointY[ pf ] - (int) (borderSize / 2) - (int)paletteDisplayInfo.yPos ) / h;
 					// The cell index is row-major with 8 columns; for example cx = 3, cy = 2 gives
 					// cell 19. It is computed even when the touch is off the grid, so check
 					// touchOnCellFlag before using it.
@@ -257,7 +257,7 @@ namespace MusicMatrix {
 						int xO2 = 0;
 						int yO2 = 0;
 						getPaletteScreenOffset( ref xO2, ref yO2 );
-						int wb = ( (int)boarderSize ) / 4;
+						int wb = ( (int)borderSize ) / 4;
 						int xO3 = 0;
 						// The context menu opens on the half of the screen away from the touched
 						// column, so it does not cover the cell.
@@ -608,7 +608,7 @@ namespace MusicMatrix {
 		/// position plus half the border (4 pixels).
 		/// </summary>
 		public static void getPaletteScreenOffset( ref int xOffset, ref int yOffset ) {
-			int boarderSize = 8;
+			int borderSize = 8;
 			xOffset = (int)paletteDisplayInfo.xPos;
 			xOffset -= paletteDisplayInfo.zoomCurrentPosX;
 			xOffset += Globals.screenWidth / 2;
@@ -617,12 +617,12 @@ namespace MusicMatrix {
 			yOffset -= paletteDisplayInfo.zoomCurrentPosY;
 			yOffset += Globals.screenHeight / 2;
 
-			xOffset += boarderSize / 2;
-			yOffset += boarderSize / 2;
+			xOffset += borderSize / 2;
+			yOffset += borderSize / 2;
 		}
 
 		public static void displayPaletteCell( bool fromPaletteView, PlaybackInfo playInfo, int cellIndex, 
-				int xO, int yO, uint cellWidth, uint cellHeight, uint cellDrawWidth, uint cellDrawHeight, uint boarderSize, float fade ) {
+				int xO, int yO, uint cellWidth, uint cellHeight, uint cellDrawWidth, uint cellDrawHeight, uint borderSize, float fade ) {
 			LivePlay lp = playInfo.dataToSave.livePlay;
 			float red = 0, green = 0, blue = 0;
 
@@ -697,8 +697,8 @@ namespace MusicMatrix {
 				blue2 *= fade;
 
 				if ( fromPaletteView == true || unx2 == true ) {
-					playInfo.spriteSheets[ 2 ].addSprite( "whiteblock", (int)xO-2 + (int)(boarderSize/4), (int)yO + (int)cellDrawHeight - (int)boarderSize/2 - 2, cellDrawWidth, boarderSize, new UIColor( 0, 0, 0, 1 * fade ), 0 );
-					playInfo.spriteSheets[ 2 ].addSprite( "whiteblock", (int)xO + (int)(boarderSize/4), (int)yO + (int)cellDrawHeight - (int)boarderSize/2, (uint)bSize, boarderSize/2, new UIColor( red2, green2, blue2, 1 * fade ), 0 );
+					playInfo.spriteSheets[ 2 ].addSprite( "whiteblock", (int)xO-2 + (int)(borderSize/4), (int)yO + (int)cellDrawHeight - (int)borderSize/2 - 2, cellDrawWidth, borderSize, new UIColor( 0, 0, 0, 1 * fade ), 0 );
+					playInfo.spriteSheets[ 2 ].addSprite( "whiteblock", (int)xO + (int)(borderSize/4), (int)yO + (int)cellDrawHeight - (int)borderSize/2, (uint)bSize, borderSize/2, new UIColor( red2, green2, blue2, 1 * fade ), 0 );
 				}
 			}
 
@@ -811,7 +811,7 @@ namespace MusicMatrix {
 			uint dh;
 			int xO = 0;
 			int yO = 0;
-			uint boarderSize = 8;  
+			uint borderSize = 8;  
 
 			w = 0;
 			h = 0;
@@ -819,7 +819,7 @@ namespace MusicMatrix {
 			dh = 0;
 			LivePlay lp = playInfo.dataToSave.livePlay;
 			globalFade *= Globals.fade;
-			getCellSize( lp, ref w, ref h, ref dw, ref dh, boarderSize );
+			getCellSize( lp, ref w, ref h, ref dw, ref dh, borderSize );
 
 			getPaletteScreenOffset( ref xO, ref yO );
 			int i = 0;
@@ -858,7 +858,7 @@ namespace MusicMatrix {
 					}
 					cx9 = xO + (int)(x * w);
 					cy9 = yO + (int)(y * h);
-					displayPaletteCell( true, playInfo, i, cx9, cy9, w, h, dw, dh, boarderSize, matrixFade );
+					displayPaletteCell( true, playInfo, i, cx9, cy9, w, h, dw, dh, borderSize, matrixFade );
 					i++;
 				}
 			}

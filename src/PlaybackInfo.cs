@@ -506,43 +506,43 @@ namespace MusicMatrix
 			Globals.audioThread.Start();
 			jConsole.WriteLine("start audio thread done");
 			
-			PlaybackInfo playINfo = null;
-			playINfo = new PlaybackInfo();
+			PlaybackInfo playInfo = null;
+			playInfo = new PlaybackInfo();
 			
 			
-			playINfo.matrixScene = new Sce.PlayStation.HighLevel.GameEngine2D.Scene();
-			playINfo.matrixScene.RegisterDisposeOnExitRecursive();
-			playINfo.matrixScene.Camera.SetViewFromViewport();
+			playInfo.matrixScene = new Sce.PlayStation.HighLevel.GameEngine2D.Scene();
+			playInfo.matrixScene.RegisterDisposeOnExitRecursive();
+			playInfo.matrixScene.Camera.SetViewFromViewport();
 		
-			playINfo.paletteScene = new Sce.PlayStation.HighLevel.GameEngine2D.Scene();
+			playInfo.paletteScene = new Sce.PlayStation.HighLevel.GameEngine2D.Scene();
 			
-			playINfo.paletteScene.Camera.SetViewFromViewport();
-			playINfo.paletteScene.RegisterDisposeOnExitRecursive();
+			playInfo.paletteScene.Camera.SetViewFromViewport();
+			playInfo.paletteScene.RegisterDisposeOnExitRecursive();
 			
-			playINfo.UIScene = new Sce.PlayStation.HighLevel.UI.Scene();
+			playInfo.UIScene = new Sce.PlayStation.HighLevel.UI.Scene();
 
-			playINfo.dataToSave = new DataToSave();
-			playINfo.mei = 0;
+			playInfo.dataToSave = new DataToSave();
+			playInfo.mei = 0;
 			
-			Globals.playInfo = playINfo;
+			Globals.playInfo = playInfo;
 			
-			playINfo.stopwatch = new Stopwatch();
-			playINfo.stopwatch2 = new Stopwatch();
-			playINfo.stopwatch.Start();
+			playInfo.stopwatch = new Stopwatch();
+			playInfo.stopwatch2 = new Stopwatch();
+			playInfo.stopwatch.Start();
 			
 			jConsole.WriteLine("timers init done");
 			
 			matrixPlayer _md2;
 			
-			_md2 = new matrixPlayer(16, 12, playINfo);
-			playINfo.md2 = _md2;
+			_md2 = new matrixPlayer(16, 12, playInfo);
+			playInfo.md2 = _md2;
 			
 			// Each live-play cell gets a stable ID and number from its list index and starts
 			// stopped. mi.number is compared with mei for solo.
-			for(int count = 0; count < playINfo.dataToSave.livePlay.livePlayCellList.Count; count++)
+			for(int count = 0; count < playInfo.dataToSave.livePlay.livePlayCellList.Count; count++)
 			{
 				MatrixInfo mi;
-				mi = playINfo.dataToSave.livePlay.livePlayCellList[count];
+				mi = playInfo.dataToSave.livePlay.livePlayCellList[count];
 				mi.stopFlag = true;
 				mi.ID = "ID_" + count;
 				mi.number = (uint)count;
@@ -568,22 +568,22 @@ namespace MusicMatrix
 			MatrixDisplay.init();
 			PaletteDisplay.init();
 		
-			if(playINfo.EditMatrixScreen)
+			if(playInfo.EditMatrixScreen)
 			{
-				MatrixEditScreen.matrixWidgetInit(playINfo);
+				MatrixEditScreen.matrixWidgetInit(playInfo);
 			}
 			else
 			{
-				PaletteScreen.playerWidgetInit(playINfo);
+				PaletteScreen.playerWidgetInit(playInfo);
 			}
 			
-			Director.Instance.ReplaceScene(playINfo.paletteScene);
+			Director.Instance.ReplaceScene(playInfo.paletteScene);
 			PaletteDisplay.reset();
 			
 			bool k = true;
 			while(k)
 			{
-				Render(ref playINfo);
+				Render(ref playInfo);
 			}
 			
 			Term();

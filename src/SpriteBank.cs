@@ -66,7 +66,7 @@ namespace MusicMatrix
             numSprites = 0;
             spriteList = new List<SpriteInfo>();
 		}
-		public int SpritePareserInit(string fileName, string textureFileName, int maxSprites) {
+		public int SpriteParserInit(string fileName, string textureFileName, int maxSprites) {
             Texture2D texture;
             
             texture = new Texture2D(textureBank.getTexture(textureFileName), false, Sce.PlayStation.Core.Graphics.PixelFormat.Rgba);
@@ -125,8 +125,8 @@ namespace MusicMatrix
 
                                 // Pixel positions are divided by the texture size into 0..1
                                 // texture coordinates; e.g. x 256 on a 1024-wide texture gives
-                                // 0.25. SpriteParserInit leaves width and height 0, which gives no
-                                // usable values.
+                                // 0.25. SpriteParserInit(fileName) leaves width and height 0, which
+                                // gives no usable values.
                                 currentSprite.nx = (float)currentSprite.x / width;
                                 currentSprite.ny = (float)currentSprite.y / height;
                             }

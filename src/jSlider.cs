@@ -38,11 +38,11 @@ namespace MusicMatrix
 		/// </summary>
 		public void setYPos(float currentVal) {
 			current = currentVal;
-			float  iZ = max-min;
-			float pozY = current-min;
-			pozY /= iZ;
-			pozY *= h2;
-			handleYPos = (int)pozY;
+			float  range = max-min;
+			float posY = current-min;
+			posY /= range;
+			posY *= h2;
+			handleYPos = (int)posY;
 		}
 		public void draw(PlaybackInfo playInfo, string name) {
 			float handleYPosPercent = (float)handleYPos/(float)h2;

@@ -218,7 +218,7 @@ namespace MusicMatrix
 				jConsole.WriteLine("texture File:" + textureFile);
 				jConsole.WriteLine("sprite File:" + spriteFile);
 
-				playInfo.spriteSheets[i].SpritePareserInit(spriteFile,textureFile,300);
+				playInfo.spriteSheets[i].SpriteParserInit(spriteFile,textureFile,300);
 			}
 		}
 		/// <summary>
