@@ -187,8 +187,8 @@ namespace MusicMatrix
 
 				UIColor red = new UIColor(1, 0.0f, 0.0f, 1.0f);
 				
-                InstrumentsMenu breakbeatList = new InstrumentsMenu(ref Globals.playInfo.UIScene, "Instruments", "INST1", red, -8, 0, (int)((Globals.actualScreenWidth*0.5f)), (int)(Globals.actualScreenHeight*1.0f), 0, 0, 100, (int)(Globals.actualScreenHeight*1.0f));
-				Globals.instrumentsMenu = breakbeatList;
+                InstrumentsMenu instrumentsMenu = new InstrumentsMenu(ref Globals.playInfo.UIScene, "Instruments", "INST1", red, -8, 0, (int)((Globals.actualScreenWidth*0.5f)), (int)(Globals.actualScreenHeight*1.0f), 0, 0, 100, (int)(Globals.actualScreenHeight*1.0f));
+				Globals.instrumentsMenu = instrumentsMenu;
 				tutorial.addValue(1);
 			}
 			else
@@ -226,8 +226,8 @@ namespace MusicMatrix
 
 				UIColor red = new UIColor(1, 0.0f, 0.0f, 1.0f);
 				
-                EffectsMenu voicesList = new EffectsMenu(ref Globals.playInfo.UIScene, "Effects", "EFFECTS", red, -8, 0, 320, (int)(Globals.actualScreenHeight*1.0f), 0, 0, 100, (int)(Globals.actualScreenHeight*1.0f));
-                Globals.effectsMenu = voicesList;
+                EffectsMenu effectsMenu = new EffectsMenu(ref Globals.playInfo.UIScene, "Effects", "EFFECTS", red, -8, 0, 320, (int)(Globals.actualScreenHeight*1.0f), 0, 0, 100, (int)(Globals.actualScreenHeight*1.0f));
+                Globals.effectsMenu = effectsMenu;
 				tutorial.addValue(1);
 			}
 			else

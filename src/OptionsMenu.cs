@@ -159,16 +159,16 @@ namespace MusicMatrix
 			// underneath.
 			Globals.playInfo.touchDataList.Clear();
 
-            Button sendButt = sender as Button;
+            Button button = sender as Button;
 
-            int valTag = System.Convert.ToInt32(sendButt.Name);
+            int valTag = System.Convert.ToInt32(button.Name);
 			
 			// Only indexes below the number of names are handled, so with six names the branches
 			// for 6 and 7 are never reached from this list.
 			if(valTag<buttonNames.Length)
 			{
-				messageBox boxfriend = new messageBox();
-				boxfriend.lPanel = (ListPanel) OptionsMenu.lPanel;
+				messageBox mBox = new messageBox();
+				mBox.lPanel = (ListPanel) OptionsMenu.lPanel;
 				
 				
 				if(valTag==0)	// Load from disk
@@ -191,7 +191,7 @@ namespace MusicMatrix
 					jConsole.WriteLine("new");
 					// New Project does not clear anything here. It only asks for confirmation, and
 					// "NEW" identifies the reply.
-					boxfriend.create("New","Clear all data?",MessageDialogStyle.OkCancel,"NEW");
+					mBox.create("New","Clear all data?",MessageDialogStyle.OkCancel,"NEW");
 				}
 				else if(valTag==4)	// Tutorial
 				{

@@ -155,11 +155,11 @@ namespace MusicMatrix
 			{	
 				float oldVolume = newVolume;
 			
-				int gbcIndex;
-				int gbsIndex;
+				int quietestInstrumentIndex;
+				int quietestSampleIndex;
 				
-				gbsIndex = -1;
-				gbcIndex = -1;			
+				quietestSampleIndex = -1;
+				quietestInstrumentIndex = -1;			
 				
 				for(int insIndex = 0; insIndex < playInfo.instrumentInfoList.Count; insIndex++)
 				{
@@ -179,18 +179,18 @@ namespace MusicMatrix
 									.soundPlayer.Volume;
 							if(playerVolume < oldVolume)
 							{
-								gbsIndex = sInfoIndex;
-								gbcIndex = insIndex;
+								quietestSampleIndex = sInfoIndex;
+								quietestInstrumentIndex = insIndex;
 								oldVolume = playerVolume;
 							}
 						}
 					}
 				}
-				// gbsIndex stays -1 when every playing voice is at least as loud as the new one,
-				// or none is playing.
-				if(gbsIndex >= 0)
+				// quietestSampleIndex stays -1 when every playing voice is at least as loud as the new
+				// one, or none is playing.
+				if(quietestSampleIndex >= 0)
 				{
-					playInfo.instrumentInfoList[gbcIndex].sampleInfoList[gbsIndex].soundPlayer.Stop();
+					playInfo.instrumentInfoList[quietestInstrumentIndex].sampleInfoList[quietestSampleIndex].soundPlayer.Stop();
 				}
 				else
 				{

@@ -108,8 +108,8 @@ namespace MusicMatrix
 
             }
 
-            buttonFadeInfo bSIU = new buttonFadeInfo(index, spriteSheet, x, y, (int)w, (int)h, colr, lengthMs, rotateVal);
-            buttonList.Add(bSIU);
+            buttonFadeInfo fadeInfo = new buttonFadeInfo(index, spriteSheet, x, y, (int)w, (int)h, colr, lengthMs, rotateVal);
+            buttonList.Add(fadeInfo);
             return true;
         }
 
@@ -131,26 +131,26 @@ namespace MusicMatrix
                 }
                 else
                 {
-                    buttonFadeInfo bSIU = buttonList[i];
+                    buttonFadeInfo fadeInfo = buttonList[i];
                     // frac runs from 0 to just under 1. With a lengthMs of 0 or less, the entry is
                     // removed before this division runs.
-                    float frac = elapsedTime / bSIU.lengthMs;
+                    float frac = elapsedTime / fadeInfo.lengthMs;
 
-                    bSIU.colr.A = 1.0f - frac;
+                    fadeInfo.colr.A = 1.0f - frac;
                      // Expand slightly as fades
 
-                    bSIU.x = bSIU.ox - (int)(40.0f * frac);
+                    fadeInfo.x = fadeInfo.ox - (int)(40.0f * frac);
                     // The rect moves up and left by 40 * frac and grows by 80 * frac, so it stays
                     // centred: at frac 0.5 a 100 px button spans 140 px from ox - 20.
-                    bSIU.y = bSIU.oy - (int)(40.0f * frac);
-                    bSIU.w = bSIU.ow + (int)(80.0f * frac);
-                    bSIU.h = bSIU.oh + (int)(80.0f * frac);
+                    fadeInfo.y = fadeInfo.oy - (int)(40.0f * frac);
+                    fadeInfo.w = fadeInfo.ow + (int)(80.0f * frac);
+                    fadeInfo.h = fadeInfo.oh + (int)(80.0f * frac);
 
                     // No rotation
-                    bSIU.rot = 0.0f;
+                    fadeInfo.rot = 0.0f;
 
                     // rot is forced to 0 above, so frac * rot always passes no rotation.
-                    Globals.playInfo.spriteSheets[bSIU.spriteSheetNumber].addSpriteUsingIndex(bSIU.spriteIndex, bSIU.x, bSIU.y, (uint)bSIU.w, (uint)bSIU.h, 0, 1.0f, 0, 1.0f, bSIU.colr, frac * bSIU.rot);
+                    Globals.playInfo.spriteSheets[fadeInfo.spriteSheetNumber].addSpriteUsingIndex(fadeInfo.spriteIndex, fadeInfo.x, fadeInfo.y, (uint)fadeInfo.w, (uint)fadeInfo.h, 0, 1.0f, 0, 1.0f, fadeInfo.colr, frac * fadeInfo.rot);
 
                 }
             }

@@ -60,9 +60,9 @@ namespace MusicMatrix
 				
 				float x1 = x + w*0.13f;
 				float y1 = y + h*0.89f;
-				float aZ = w*0.32f;
+				float indicatorSize = w*0.32f;
 				
-				playInfo.spriteSheets[1].addSprite("dial_indicator", (int)x1, (int)y1, (uint)aZ, (uint)aZ, new UIColor(1,0,1,1), 0.0f);
+				playInfo.spriteSheets[1].addSprite("dial_indicator", (int)x1, (int)y1, (uint)indicatorSize, (uint)indicatorSize, new UIColor(1,0,1,1), 0.0f);
 			} else {
 				handleYPosPercent = 1.0f-handleYPosPercent;
 				playInfo.spriteSheets[0].addSprite("PITCH-frame", x, y, (uint)w, (uint)h, palette.cell[0], 0.0f);
@@ -73,8 +73,8 @@ namespace MusicMatrix
 				
 				float x1 = x + w*0.11f;
 				float y1 = y + h*0.79f;
-				float aZ = w*0.35f;
-				playInfo.spriteSheets[1].addSprite("dial_indicator", (int)x1, (int)y1, (uint)aZ, (uint)aZ, new UIColor(0.2f,1,0,1), 0.0f);
+				float indicatorSize = w*0.35f;
+				playInfo.spriteSheets[1].addSprite("dial_indicator", (int)x1, (int)y1, (uint)indicatorSize, (uint)indicatorSize, new UIColor(0.2f,1,0,1), 0.0f);
 
 			}
 		}
@@ -85,22 +85,22 @@ namespace MusicMatrix
 		/// </summary>
 		public bool update(PlaybackInfo playInfo) {
 			int oldHandleYPos = handleYPos;
-			foreach (TouchData taba in playInfo.touchDataList) {
-				pX = (int)((taba.X+0.5f)*Globals.screenWidth);
-				pY = (int)((taba.Y+0.5f)*Globals.screenHeight);
+			foreach (TouchData touch in playInfo.touchDataList) {
+				pX = (int)((touch.X+0.5f)*Globals.screenWidth);
+				pY = (int)((touch.Y+0.5f)*Globals.screenHeight);
 				
-				if (taba.Status == TouchStatus.Down) {
+				if (touch.Status == TouchStatus.Down) {
 					// A press starts editing only inside the track, and that finger alone controls
 					// it.
 					if (pX >= x && pX < x+w && pY >= y2 && pY < y2+h2) {
-						fingerID = taba.ID;
+						fingerID = touch.ID;
 						editing = true;
 						jConsole.WriteLine("Editing=true");
 						tutorial.createEntry(pX, pY, widgetType, tutorial.action.press);
 						tutorial.addValue(this.current);
 					}
-				} else if (taba.Status == TouchStatus.Up) {
-					if (taba.ID == fingerID) {
+				} else if (touch.Status == TouchStatus.Up) {
+					if (touch.ID == fingerID) {
 						if (editing == true) {
 							jConsole.WriteLine("END");
 							
@@ -111,8 +111,8 @@ namespace MusicMatrix
 						fingerID = 0;
 						return false;
 					}
-				} else if (taba.Status == TouchStatus.Move) {
-					if (taba.ID == fingerID) {
+				} else if (touch.Status == TouchStatus.Move) {
+					if (touch.ID == fingerID) {
 						if (editing == true) {
 							// Finger height above the track bottom, clamped to 0..h2, then mapped
 							// linearly to min..max.

@@ -382,10 +382,10 @@ namespace MusicMatrix {
 					if (displayArray[p] != 0) {
 						float barsTotal = 40.0f - pp;
 						float decAmnt = displayArray[p];
-						float dravobex = decAmnt;
+						float oldOffset = decAmnt;
 						decAmnt /= barsTotal;
 						displayArray[p] -= (decAmnt);
-						if (dravobex > 0) {
+						if (oldOffset > 0) {
 							if (displayArray[p] < 0) {
 								displayArray[p] = 0;
 							}
