@@ -15,7 +15,7 @@ namespace MusicMatrix
 	    /// </summary>
 	    public static void onceOffCallback(object sender, TouchEventArgs e)
 		{
-			MatrixInfo mi = Globals.playInfo.dataToSave.livePlay.livePlayCellList[(int)Globals.playInfo.mei];
+			MatrixInfo mi = Globals.playInfo.dataToSave.livePlay.livePlayCellList[(int)Globals.playInfo.editMatrixIndex];
 			
 
 
@@ -151,14 +151,14 @@ namespace MusicMatrix
 		
 	    public static void exitMatrixScreen(object sender, TouchEventArgs e)
 		{
-			PaletteScreen.initScreenSwap(Globals.playInfo, Globals.playInfo.mei);
+			PaletteScreen.initScreenSwap(Globals.playInfo, Globals.playInfo.editMatrixIndex);
 			
 			buttonFade.mask = buttonFade.mask | buttonFade.mask_backButton;
 			
 			float posX = matrixDisplayInfo.matrixButtonList[1].sX + matrixDisplayInfo.matrixButtonList[1].sW / 2.0f;
 			float posY = matrixDisplayInfo.matrixButtonList[1].sY + matrixDisplayInfo.matrixButtonList[1].sH / 2.0f;
 			tutorial.createEntry(posX, posY, tutorial.widget.exitMatrixEditor, "");
-			tutorial.addValue(Globals.playInfo.mei);
+			tutorial.addValue(Globals.playInfo.editMatrixIndex);
 			tutorial.finishEntry("");
 		}
 
@@ -248,7 +248,7 @@ namespace MusicMatrix
 	    /// </summary>
 	    public static void editMatrixModeCallback(object sender, TouchEventArgs e)
 		{
-			MatrixInfo mi = Globals.playInfo.dataToSave.livePlay.livePlayCellList[(int)Globals.playInfo.mei];
+			MatrixInfo mi = Globals.playInfo.dataToSave.livePlay.livePlayCellList[(int)Globals.playInfo.editMatrixIndex];
 			int rack = (int)mi.rack;
 
 			if(rack != Globals.insBreakBeatIndex)

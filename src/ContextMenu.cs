@@ -365,7 +365,7 @@ namespace MusicMatrix
     }
     /// <summary>
     /// Pop-up list of echo presets; the chosen preset index is written into FXType of the cell at
-    /// Globals.playInfo.mei.
+    /// Globals.playInfo.editMatrixIndex.
     /// </summary>
     public class EffectsMenu
     {
@@ -389,7 +389,7 @@ namespace MusicMatrix
             UIColor colr,int xOffset, int yOffset, int width, int height,int backX, int backY,
             int backWidth,int backHeight)
         {
-            MatrixInfo matrixModel = Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.mei];
+            MatrixInfo matrixModel = Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.editMatrixIndex];
            ListSectionCollection sectionx = new ListSectionCollection();
            // One row per delay preset; the section header is hidden, so row indices map directly
            // to preset indices.
@@ -470,7 +470,7 @@ namespace MusicMatrix
             }
 
 
-                MatrixInfo matrixModel = Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.mei];
+                MatrixInfo matrixModel = Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.editMatrixIndex];
             // The button name is the row index, which equals the preset index, so it is stored as
             // the effect type directly.
             matrixModel.FXType = id;
@@ -497,7 +497,7 @@ namespace MusicMatrix
         {
             if (item is MyListPanelItem)
             {
-                MatrixInfo matrixModel = Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.mei];
+                MatrixInfo matrixModel = Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.editMatrixIndex];
                 
                 MyListPanelItem listItem = item as MyListPanelItem;
                 // Row 0 has no number label; the other rows are prefixed with their index.

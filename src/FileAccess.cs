@@ -81,7 +81,7 @@ namespace MusicMatrix
 				
 				
 				iconBank.patchTextures();
-				Globals.playInfo.md2.patchTextures(Globals.playInfo);
+				Globals.playInfo.player.patchTextures(Globals.playInfo);
 				
 				loadComplete = true;
 				
@@ -123,7 +123,7 @@ namespace MusicMatrix
 			for ( ; i < 6;i++)
 				textureBank.loadTexture (Globals.LoadRootFolder + "SpriteSheets/layer"+i+"/layer"+i+".png");
 			
-			List<RackBankInfoList> rackBankInfoList = Globals.playInfo.md2.rackBankInfoList;
+			List<RackBankInfoList> rackBankInfoList = Globals.playInfo.player.rackBankInfoList;
 			
 			loadInstrumentData(rackBankInfoList);
 				

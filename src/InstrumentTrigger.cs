@@ -151,7 +151,7 @@ namespace MusicMatrix
 
 			// With solo on, matrices other than the selected one still trigger but at zero volume,
 			// so their timing state keeps going.
-			if (!playInfo.soloSwitch || mi.number == playInfo.mei)
+			if (!playInfo.soloSwitch || mi.number == playInfo.editMatrixIndex)
 			{
 				b.volume = mi.volume;
 			}
@@ -197,8 +197,8 @@ namespace MusicMatrix
 			b.instrumentNum = instNum;
 
 
-			int maxSR = playInfo.md2.rackBankInfoList[rackNum].instrumentBankInfoList[instNum].soundBank.Count-1;
-			int trans = playInfo.md2.rackBankInfoList[rackNum].instrumentBankInfoList[instNum].transpose;
+			int maxSR = playInfo.player.rackBankInfoList[rackNum].instrumentBankInfoList[instNum].soundBank.Count-1;
+			int trans = playInfo.player.rackBankInfoList[rackNum].instrumentBankInfoList[instNum].transpose;
 			trans += mi.transpose;
 
 
@@ -266,12 +266,12 @@ namespace MusicMatrix
 					{
 						tSA_ptr[mi.rack]++;
 					}
-					b.addSamplePlayer(ref playInfo,mi,speedOverride,cent,b.volume,0.0f,playInfo.md2.rackBankInfoList[rackNum].instrumentBankInfoList[instNum].soundBank[b.filterOffset],"original");
+					b.addSamplePlayer(ref playInfo,mi,speedOverride,cent,b.volume,0.0f,playInfo.player.rackBankInfoList[rackNum].instrumentBankInfoList[instNum].soundBank[b.filterOffset],"original");
 				}
 			}
 			else	// synth can be triggered while held
 			{
-				b.addSamplePlayer(ref playInfo,mi,speedOverride,cent,b.volume,0.0f,playInfo.md2.rackBankInfoList[rackNum].instrumentBankInfoList[instNum].soundBank[b.filterOffset],"original");
+				b.addSamplePlayer(ref playInfo,mi,speedOverride,cent,b.volume,0.0f,playInfo.player.rackBankInfoList[rackNum].instrumentBankInfoList[instNum].soundBank[b.filterOffset],"original");
 			}
 
 			b.lastUpdateMs = playInfo.stopwatch.ElapsedMilliseconds;

@@ -72,12 +72,12 @@ namespace MusicMatrix
 			int xOffset, int yOffset, int width, int height,
 			int backX, int backY, int backWidth, int backHeight)
 		{
-			// The instrument count for the list comes from the rack of the selected cell (mei), so
-			// the rows match that rack's bank.
-			MatrixInfo mi = Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.mei];
+			// The instrument count for the list comes from the rack of the selected cell
+			// (editMatrixIndex), so the rows match that rack's bank.
+			MatrixInfo mi = Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.editMatrixIndex];
 			
 			ListSectionCollection sections = new ListSectionCollection();
-			sections.Add(new ListSection("Instruments:", Globals.playInfo.md2.rackBankInfoList[mi.rack].instrumentBankInfoList.Count));
+			sections.Add(new ListSection("Instruments:", Globals.playInfo.player.rackBankInfoList[mi.rack].instrumentBankInfoList.Count));
 			section = sections;
 
 			menuType = processID;
@@ -172,7 +172,7 @@ namespace MusicMatrix
 			}
 			
 			float r = 0.0f; float g = 0.0f; float b = 0.0f;
-			MatrixInfo mi = Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.mei];
+			MatrixInfo mi = Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.editMatrixIndex];
 				
 			// Fill in the item appropriately for its data
 			MyListPanelItem myItem = item as MyListPanelItem;
@@ -183,7 +183,7 @@ namespace MusicMatrix
 
 			
 			// Rows are recycled, so every field must be rewritten from item.Index on each update.
-			myItem.imageButton.Text = Globals.playInfo.md2.rackBankInfoList[mi.rack].instrumentBankInfoList[item.Index].name;
+			myItem.imageButton.Text = Globals.playInfo.player.rackBankInfoList[mi.rack].instrumentBankInfoList[item.Index].name;
 			
 			// The button name carries the instrument index, and buttonHit_EventHandler parses it
 			// back.
@@ -221,9 +221,9 @@ namespace MusicMatrix
 				tutorial.finishEntry("");
 			}
 						
-			// The cell is looked up again by mei, so the pick applies to whatever cell is selected
-			// when the tap arrives.
-			MatrixInfo mi = Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.mei];
+			// The cell is looked up again by editMatrixIndex, so the pick applies to whatever cell is
+			// selected when the tap arrives.
+			MatrixInfo mi = Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.editMatrixIndex];
 			
 			mi.instrument = j;
 		}

@@ -25,9 +25,9 @@ namespace MusicMatrix
 		/// </summary>
 		public static void getTileColor(PlaybackInfo playInfo, int rack, int instrumentNum, ref float r, ref float g, ref float b)
 		{
-			r = playInfo.md2.rackBankInfoList[rack].instrumentBankInfoList[instrumentNum].r;
-			g = playInfo.md2.rackBankInfoList[rack].instrumentBankInfoList[instrumentNum].g;
-			b = playInfo.md2.rackBankInfoList[rack].instrumentBankInfoList[instrumentNum].b;
+			r = playInfo.player.rackBankInfoList[rack].instrumentBankInfoList[instrumentNum].r;
+			g = playInfo.player.rackBankInfoList[rack].instrumentBankInfoList[instrumentNum].g;
+			b = playInfo.player.rackBankInfoList[rack].instrumentBankInfoList[instrumentNum].b;
 		}
 		
 		/// <summary>

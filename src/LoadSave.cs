@@ -262,7 +262,7 @@ namespace MusicMatrix
 			{
 				errorString = "Error: rack out of range ("+mi.rack+")";
 			}
-			else if (mi.instrument < 0 || mi.instrument >=  Globals.playInfo.md2.rackBankInfoList[mi.rack].instrumentBankInfoList.Count)
+			else if (mi.instrument < 0 || mi.instrument >=  Globals.playInfo.player.rackBankInfoList[mi.rack].instrumentBankInfoList.Count)
 			{
 				errorString = "Error: Instrument out of range ("+mi.instrument+")";
 			}

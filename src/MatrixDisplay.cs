@@ -82,8 +82,8 @@ namespace MusicMatrix
 		{
 			resetTouch();
 
-			// Uses the selected matrix index mei, so that index must be valid in the cell list.
-			MatrixInfo mi = Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.mei];
+			// Uses the selected matrix, editMatrixIndex, so that index must be valid in the cell list.
+			MatrixInfo mi = Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.editMatrixIndex];
 			matrixDisplayInfo.sliderList = new List<jSlider>();
 
 			// The slider is built from the matrix's current transpose; its 12 maximum is narrower

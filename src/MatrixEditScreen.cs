@@ -13,8 +13,8 @@ using Scene = Sce.PlayStation.HighLevel.UI.Scene;
 namespace MusicMatrix
 {
 	/// <summary>
-	/// Edit screen for one live-play cell, the one at playInfo.mei: builds its buttons, draws the
-	/// grid each frame and turns touches into note, automation or live-trigger edits.
+	/// Edit screen for one live-play cell, the one at playInfo.editMatrixIndex: builds its buttons,
+	/// draws the grid each frame and turns touches into note, automation or live-trigger edits.
 	/// </summary>
 	public class MatrixEditScreen : PlaybackInfo
 	{
@@ -61,16 +61,16 @@ namespace MusicMatrix
 		playInfo.UIScene = new Scene();
 		
 		// Only the rack is read from the cell here; it decides which buttons exist.
-		MatrixInfo info = playInfo.dataToSave.livePlay.livePlayCellList[playInfo.mei];
+		MatrixInfo info = playInfo.dataToSave.livePlay.livePlayCellList[playInfo.editMatrixIndex];
 		int rackIndex = info.rack;
 		
-		matrixPlayer md2 = playInfo.md2;
+		matrixPlayer player = playInfo.player;
 		
 		int PaletteScreenXOffset=0;
 		int PaletteScreenYOffset=0;
 		
 		PaletteScreen.getPaletteScreenOffset(ref PaletteScreenXOffset, ref PaletteScreenYOffset);
-		md2.matrixScreenButton = new jSampleButton2[7];
+		player.matrixScreenButton = new jSampleButton2[7];
 		// Cleared so a repeat call does not leave stale entries that would shift the indices
 		// matrixDraw expects.
 		matrixDisplayInfo.matrixButtonList.Clear();
@@ -82,36 +82,36 @@ namespace MusicMatrix
 		obj = new jButton(0,30.0f,370.0f,70.0f,74.03846f);
 		matrixDisplayInfo.matrixButtonList.Add(obj);
 		
-		md2.matrixScreenButton[0] = new jSampleButton2((int)obj.bX, (int)obj.bY, (int)obj.bW, (int)obj.bH, ref playInfo.UIScene);
-		md2.matrixScreenButton[0].setCallback(Callbacks.onceOffCallback);
-		md2.matrixScreenButton[0].imageButton.Name = "LOOPMODE";
-		md2.matrixScreenButton[0].SetText("");
+		player.matrixScreenButton[0] = new jSampleButton2((int)obj.bX, (int)obj.bY, (int)obj.bW, (int)obj.bH, ref playInfo.UIScene);
+		player.matrixScreenButton[0].setCallback(Callbacks.onceOffCallback);
+		player.matrixScreenButton[0].imageButton.Name = "LOOPMODE";
+		player.matrixScreenButton[0].SetText("");
 		
-		md2.matrixScreenButton[0].imageButton.TouchEventReceived += (sender, e) => {
+		player.matrixScreenButton[0].imageButton.TouchEventReceived += (sender, e) => {
 	    buttonReceive(sender, e);
 		};
 		
-		md2.matrixScreenButton[0].imageButton.BackgroundFilterColor = new UIColor(1.0f, 0.0f, 0.0f, 0.0f);
+		player.matrixScreenButton[0].imageButton.BackgroundFilterColor = new UIColor(1.0f, 0.0f, 0.0f, 0.0f);
 		
 		// The back button goes into slot 1 and buttonCount then counts the next free slot.
-		md2.buttonCount = 1;
+		player.buttonCount = 1;
 		
 		widthBtn = 310;
 		heightBtn = 50;
 		obj = new jButton(3, -202, 20, widthBtn, heightBtn);
 		matrixDisplayInfo.matrixButtonList.Add(obj);
 
-		md2.matrixScreenButton[md2.buttonCount] = new jSampleButton2((int)obj.bX, (int)obj.bY, (int)obj.bW, (int)obj.bH, ref playInfo.UIScene);
-		md2.matrixScreenButton[md2.buttonCount].setCallback(Callbacks.exitMatrixScreen);
-		md2.matrixScreenButton[md2.buttonCount].imageButton.Name = "MATRIX_EDIT_MODE";
-		md2.matrixScreenButton[md2.buttonCount].SetText("");
+		player.matrixScreenButton[player.buttonCount] = new jSampleButton2((int)obj.bX, (int)obj.bY, (int)obj.bW, (int)obj.bH, ref playInfo.UIScene);
+		player.matrixScreenButton[player.buttonCount].setCallback(Callbacks.exitMatrixScreen);
+		player.matrixScreenButton[player.buttonCount].imageButton.Name = "MATRIX_EDIT_MODE";
+		player.matrixScreenButton[player.buttonCount].SetText("");
 		
-		md2.matrixScreenButton[md2.buttonCount].imageButton.TouchEventReceived += (sender, e) => {
+		player.matrixScreenButton[player.buttonCount].imageButton.TouchEventReceived += (sender, e) => {
 	    buttonReceive(sender, e);
 		};
 		
-		md2.matrixScreenButton[md2.buttonCount].imageButton.BackgroundFilterColor = new UIColor(1.0f, 0.0f, 1.0f, 0.0f);
-		md2.buttonCount++;
+		player.matrixScreenButton[player.buttonCount].imageButton.BackgroundFilterColor = new UIColor(1.0f, 0.0f, 1.0f, 0.0f);
+		player.buttonCount++;
 		
 		// The breakbeat rack has no voice, echo or mode buttons, matching the branches in
 		// matrixDraw that skip drawing them.
@@ -121,49 +121,49 @@ namespace MusicMatrix
 			obj = new jButton(0, 775, 380, 70, 65.85185f);
 			matrixDisplayInfo.matrixButtonList.Add(obj);
 	
-			md2.matrixScreenButton[md2.buttonCount] = new jSampleButton2((int)obj.bX, (int)obj.bY, (int)obj.bW, (int)obj.bH, ref playInfo.UIScene);
-			md2.matrixScreenButton[md2.buttonCount].setCallback(Callbacks.matrixInstrumentMenu);
-			md2.matrixScreenButton[md2.buttonCount].imageButton.Name = "INSTRUMENT";
-			md2.matrixScreenButton[md2.buttonCount].SetText("");
+			player.matrixScreenButton[player.buttonCount] = new jSampleButton2((int)obj.bX, (int)obj.bY, (int)obj.bW, (int)obj.bH, ref playInfo.UIScene);
+			player.matrixScreenButton[player.buttonCount].setCallback(Callbacks.matrixInstrumentMenu);
+			player.matrixScreenButton[player.buttonCount].imageButton.Name = "INSTRUMENT";
+			player.matrixScreenButton[player.buttonCount].SetText("");
 			
-			md2.matrixScreenButton[md2.buttonCount].imageButton.TouchEventReceived += (sender, e) => {
+			player.matrixScreenButton[player.buttonCount].imageButton.TouchEventReceived += (sender, e) => {
 		    buttonReceiveClear(sender, e);
 			};
 			
-			md2.matrixScreenButton[md2.buttonCount].imageButton.BackgroundFilterColor = new UIColor(1.0f, 0.0f, 1.0f, 0.0f);
-			md2.matrixScreenButton[md2.buttonCount].imageButton.Visible = true;
-			md2.buttonCount++;
+			player.matrixScreenButton[player.buttonCount].imageButton.BackgroundFilterColor = new UIColor(1.0f, 0.0f, 1.0f, 0.0f);
+			player.matrixScreenButton[player.buttonCount].imageButton.Visible = true;
+			player.buttonCount++;
 			
 			
 			obj = new jButton(1, 775, 260, 70, 74.03846f);
 			matrixDisplayInfo.matrixButtonList.Add(obj);
 	
-			md2.matrixScreenButton[md2.buttonCount] = new jSampleButton2((int)obj.bX, (int)obj.bY, (int)obj.bW, (int)obj.bH, ref playInfo.UIScene);
-			md2.matrixScreenButton[md2.buttonCount].setCallback(Callbacks.matrixEffectsMenu);
-			md2.matrixScreenButton[md2.buttonCount].imageButton.Name = "Echo";
-			md2.matrixScreenButton[md2.buttonCount].SetText("");
+			player.matrixScreenButton[player.buttonCount] = new jSampleButton2((int)obj.bX, (int)obj.bY, (int)obj.bW, (int)obj.bH, ref playInfo.UIScene);
+			player.matrixScreenButton[player.buttonCount].setCallback(Callbacks.matrixEffectsMenu);
+			player.matrixScreenButton[player.buttonCount].imageButton.Name = "Echo";
+			player.matrixScreenButton[player.buttonCount].SetText("");
 			
-			md2.matrixScreenButton[md2.buttonCount].imageButton.TouchEventReceived += (sender, e) => {
+			player.matrixScreenButton[player.buttonCount].imageButton.TouchEventReceived += (sender, e) => {
 		    buttonReceiveClear(sender, e);
 			};
 			
-			md2.matrixScreenButton[md2.buttonCount].imageButton.BackgroundFilterColor = new UIColor(1.0f, 0.0f, 1.0f, 0.0f);
-			md2.buttonCount++;
+			player.matrixScreenButton[player.buttonCount].imageButton.BackgroundFilterColor = new UIColor(1.0f, 0.0f, 1.0f, 0.0f);
+			player.buttonCount++;
 			
 			obj = new jButton(2, 30, 270, 70, 59.11111f);
 			matrixDisplayInfo.matrixButtonList.Add(obj);
 	
-			md2.matrixScreenButton[md2.buttonCount] = new jSampleButton2((int)obj.bX, (int)obj.bY, (int)obj.bW, (int)obj.bH, ref playInfo.UIScene);
-			md2.matrixScreenButton[md2.buttonCount].setCallback(Callbacks.editMatrixModeCallback);
-			md2.matrixScreenButton[md2.buttonCount].imageButton.Name = "MATRIX_EDIT_MODE";
-			md2.matrixScreenButton[md2.buttonCount].SetText("");
+			player.matrixScreenButton[player.buttonCount] = new jSampleButton2((int)obj.bX, (int)obj.bY, (int)obj.bW, (int)obj.bH, ref playInfo.UIScene);
+			player.matrixScreenButton[player.buttonCount].setCallback(Callbacks.editMatrixModeCallback);
+			player.matrixScreenButton[player.buttonCount].imageButton.Name = "MATRIX_EDIT_MODE";
+			player.matrixScreenButton[player.buttonCount].SetText("");
 			
-			md2.matrixScreenButton[md2.buttonCount].imageButton.TouchEventReceived += (sender, e) => {
+			player.matrixScreenButton[player.buttonCount].imageButton.TouchEventReceived += (sender, e) => {
 		    buttonReceiveClear(sender, e);
 			};
 			
-			md2.matrixScreenButton[md2.buttonCount].imageButton.BackgroundFilterColor = new UIColor(1.0f, 0.0f, 1.0f, 0.0f);
-			md2.buttonCount++;
+			player.matrixScreenButton[player.buttonCount].imageButton.BackgroundFilterColor = new UIColor(1.0f, 0.0f, 1.0f, 0.0f);
+			player.buttonCount++;
 			
 		}
 		
@@ -238,7 +238,7 @@ namespace MusicMatrix
 		
 		imgIndex = playInfo.spriteSheets[3].getSpriteIndex("drawButton3");
 		
-		info=Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.mei];
+		info=Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.editMatrixIndex];
 		
 		jButton obj;
 		
@@ -390,7 +390,7 @@ namespace MusicMatrix
 		
 		PAD_Y = (uint)((float)PAD_Y * 1.3f);
 		
-		PaletteScreen.displayPaletteCell(false, playInfo, playInfo.mei, paletteXPos, paletteYPos, PAD_X + fontScale, largeCellHeight, PAD_X, PAD_Y, fontScale, mod);
+		PaletteScreen.displayPaletteCell(false, playInfo, playInfo.editMatrixIndex, paletteXPos, paletteYPos, PAD_X + fontScale, largeCellHeight, PAD_X, PAD_Y, fontScale, mod);
 
 		if(playInfo.soloSwitch == true)
 		{
@@ -398,7 +398,7 @@ namespace MusicMatrix
 			playInfo.spriteSheets[4].addSprite("SOLO", paletteXPos, paletteYPos + (int)PAD_Y/2 - 12, PAD_X, 20, pColor, 0.0f);
 		}
 		
-		info=playInfo.dataToSave.livePlay.livePlayCellList[playInfo.mei];
+		info=playInfo.dataToSave.livePlay.livePlayCellList[playInfo.editMatrixIndex];
 		
 		rackType = info.rack;
 		int instrumentType = info.instrument;
@@ -415,13 +415,13 @@ namespace MusicMatrix
 		}
 		
 		// Row count depends on the rack: drums use the instrument's sound count, breakbeat uses
-		// instrument 0's count in one wide column, and the rest use md2's grid. A count of zero
+		// instrument 0's count in one wide column, and the rest use player's grid. A count of zero
 		// would divide by zero in the cellHeight line, and a count greater than screenHeight gives
 		// a cell height of 0.
 		if(info.rack == Globals.insDrumsIndex)
 		{
-            totalYSize = (uint)playInfo.md2.rackBankInfoList[rackType].instrumentBankInfoList[instrumentType].soundBank.Count;
-			xsrc=playInfo.md2.xSize;
+            totalYSize = (uint)playInfo.player.rackBankInfoList[rackType].instrumentBankInfoList[instrumentType].soundBank.Count;
+			xsrc=playInfo.player.xSize;
 			
 			cellWidth = 40;
 			// Example: screenHeight 544 with 16 sounds gives 34-pixel rows, and each cell is drawn
@@ -434,13 +434,13 @@ namespace MusicMatrix
 		else if(info.rack == Globals.insBreakBeatIndex)
 		{
 			
-			totalYSize = (uint)playInfo.md2.rackBankInfoList[rackType].instrumentBankInfoList[0].soundBank.Count;
+			totalYSize = (uint)playInfo.player.rackBankInfoList[rackType].instrumentBankInfoList[0].soundBank.Count;
 			
 			cellHeight = (uint)(Globals.screenHeight / totalYSize);
 			
 			xsrc=1;
 			// One column spans all xSize steps, so the width is 40 times the step count.
-			cellWidth = 40 * playInfo.md2.xSize;
+			cellWidth = 40 * playInfo.player.xSize;
 			PAD_X = cellWidth - 2;
 			PAD_Y = cellHeight - 2;
 
@@ -448,8 +448,8 @@ namespace MusicMatrix
 		else
 		{
 		
-			totalYSize=playInfo.md2.ySize;
-			xsrc=playInfo.md2.xSize;
+			totalYSize=playInfo.player.ySize;
+			xsrc=playInfo.player.xSize;
 			
 			cellWidth = 40;
 			cellHeight = (uint)MusicMatrix.Globals.screenHeight / totalYSize;
@@ -468,7 +468,7 @@ namespace MusicMatrix
 		
 		getMatrixScreenOffset(ref matrixOffsetX,ref matrixOffsetY);
 		
-		playInfo.md2.filterMatrixView(playInfo,xsrc,totalYSize);
+		playInfo.player.filterMatrixView(playInfo,xsrc,totalYSize);
 		
 		uint cursorIndex = info.cursorPosition;
 		
@@ -487,7 +487,7 @@ namespace MusicMatrix
 			{
 				// The column under the playing cursor is lit white, brighter every fourth step;
 				// that column is skipped by the automation tint below.
-				if(xsrc == cursorIndex && playInfo.dataToSave.livePlay.livePlayCellList[playInfo.mei].playStatus)
+				if(xsrc == cursorIndex && playInfo.dataToSave.livePlay.livePlayCellList[playInfo.editMatrixIndex].playStatus)
 				{
 					shaded = true;
 					
@@ -732,28 +732,28 @@ namespace MusicMatrix
 			}
 		}
 		
-		playInfo.md2.processMatrixGlow(playInfo, playInfo.matrixProcessGlowList);
+		playInfo.player.processMatrixGlow(playInfo, playInfo.matrixProcessGlowList);
 		
 		if(Globals.messageBox)
 		{
 			return;
 		}
 
-		MatrixInfo dataInfo = playInfo.dataToSave.livePlay.livePlayCellList[playInfo.mei];
+		MatrixInfo dataInfo = playInfo.dataToSave.livePlay.livePlayCellList[playInfo.editMatrixIndex];
 
 		int rackType = dataInfo.rack;
 		int instrumentType = dataInfo.instrument;
 		
 		// The name is looked up but not used here; the lookup still needs a valid rack and
 		// instrument index.
-		string rackLabel = playInfo.md2.rackBankInfoList[rackType].instrumentBankInfoList[instrumentType].name;
+		string rackLabel = playInfo.player.rackBankInfoList[rackType].instrumentBankInfoList[instrumentType].name;
 		int transposeValue = dataInfo.transpose;
 		
 		if(dataInfo.rack != Globals.insBreakBeatIndex)
 		{
 			matrixDisplayInfo.sliderList[0].update(playInfo);
 			
-			playInfo.dataToSave.livePlay.livePlayCellList[playInfo.mei].transpose = (int)matrixDisplayInfo.sliderList[0].current;
+			playInfo.dataToSave.livePlay.livePlayCellList[playInfo.editMatrixIndex].transpose = (int)matrixDisplayInfo.sliderList[0].current;
 		}
 
 		float x=0;
@@ -781,16 +781,16 @@ namespace MusicMatrix
 				{
 					// Converts touch coordinates to screen pixels, with +0.5 rounding to the pixel
 					// centre.
-					playInfo.md2.pointX[fIndex] = (int)((it.X+0.5f) * Globals.actualScreenWidth/Globals.screenScaleX);
-					playInfo.md2.pointY[fIndex] = (int)((it.Y+0.5f) * Globals.actualScreenHeight/Globals.screenScaleY);
+					playInfo.player.pointX[fIndex] = (int)((it.X+0.5f) * Globals.actualScreenWidth/Globals.screenScaleX);
+					playInfo.player.pointY[fIndex] = (int)((it.Y+0.5f) * Globals.actualScreenHeight/Globals.screenScaleY);
 					
-					x = playInfo.md2.pointX[fIndex];
-					y = playInfo.md2.pointY[fIndex];
+					x = playInfo.player.pointX[fIndex];
+					y = playInfo.player.pointY[fIndex];
 
 					// A 2-pixel offset is applied to the hit tests that follow, while x and y keep
 					// the unshifted point for tutorial entries.
-					playInfo.md2.pointX[fIndex] += 2;
-					playInfo.md2.pointY[fIndex] += 2;
+					playInfo.player.pointX[fIndex] += 2;
+					playInfo.player.pointY[fIndex] += 2;
 
 					
 					bool inPalette = false;
@@ -817,15 +817,15 @@ namespace MusicMatrix
 					
 					padX = 80;
 					
-					if(playInfo.md2.pointX[fIndex] >= paletteXPos && 
-						playInfo.md2.pointX[fIndex] < paletteXPos + (int)padX &&
-						playInfo.md2.pointY[fIndex] >= paletteYPos &&
-						playInfo.md2.pointY[fIndex] < paletteYPos + (int)padY)
+					if(playInfo.player.pointX[fIndex] >= paletteXPos && 
+						playInfo.player.pointX[fIndex] < paletteXPos + (int)padX &&
+						playInfo.player.pointY[fIndex] >= paletteYPos &&
+						playInfo.player.pointY[fIndex] < paletteYPos + (int)padY)
 					{
 						inPalette = true;
 					}
 					
-					PaletteScreen.updatePaletteCell(playInfo, fIndex, fingerID, it, playInfo.mei, paletteYPos,
+					PaletteScreen.updatePaletteCell(playInfo, fIndex, fingerID, it, playInfo.editMatrixIndex, paletteYPos,
 										largeCellHeight, inPalette, 0, 0,
 										ref cellIndex, true);
 
@@ -837,14 +837,14 @@ namespace MusicMatrix
 						
 						int gridX = 0, gridY = 0;
 						getMatrixScreenOffset(ref gridX, ref gridY);
-						playInfo.md2.pointX[fIndex] -= gridX;
-						playInfo.md2.pointY[fIndex] -= gridY;
+						playInfo.player.pointX[fIndex] -= gridX;
+						playInfo.player.pointY[fIndex] -= gridY;
 						
 						// Uses the cell size and screen offset that matrixDraw draws with. A point
 						// left of or above the grid goes negative, and the uint cast makes it huge,
 						// so the bounds checks reject it.
-						uint cellX = (uint)playInfo.md2.pointX[fIndex] / dataInfo.cellWidth;
-						uint cellY = (uint)playInfo.md2.pointY[fIndex] / dataInfo.cellHeight;
+						uint cellX = (uint)playInfo.player.pointX[fIndex] / dataInfo.cellWidth;
+						uint cellY = (uint)playInfo.player.pointY[fIndex] / dataInfo.cellHeight;
 
 						if(cellX < dataInfo.xs)
 						{
@@ -884,26 +884,26 @@ namespace MusicMatrix
 											// The first cell a stroke touches fixes whether the
 											// stroke sets or clears notes, so dragging paints one
 											// value rather than toggling each cell.
-											if(playInfo.md2.lastDrawStatus[fIndex] == false)
+											if(playInfo.player.lastDrawStatus[fIndex] == false)
 											{
-												playInfo.md2.lastDrawStatus[fIndex] = true;
+												playInfo.player.lastDrawStatus[fIndex] = true;
 												
-												playInfo.md2.lastDrawType[fIndex] = 1 - dataInfo.matrixArray[cellX][cellY].status;
+												playInfo.player.lastDrawType[fIndex] = 1 - dataInfo.matrixArray[cellX][cellY].status;
 											}
 
 											int lastStatus = dataInfo.matrixArray[cellX][cellY].status;
 											
-											dataInfo.matrixArray[cellX][cellY].status = playInfo.md2.lastDrawType[fIndex];
+											dataInfo.matrixArray[cellX][cellY].status = playInfo.player.lastDrawType[fIndex];
 
 											isDrawing = true;
 											
 											// ActiveCount and tutorial entries change only when a
 											// cell really flips, so going over the same cell again
 											// in a drag does not count twice.
-											if(playInfo.md2.lastDrawType[fIndex] != lastStatus)
+											if(playInfo.player.lastDrawType[fIndex] != lastStatus)
 											{
 												
-												if(playInfo.md2.lastDrawType[fIndex] == 1)
+												if(playInfo.player.lastDrawType[fIndex] == 1)
 												{
 													
 													tutorial.createEntry(x,y, tutorial.widget.matrixBit, tutorial.action.on);
@@ -922,7 +922,7 @@ namespace MusicMatrix
 												
 												tutorial.finishEntry("");
 												
-												if(playInfo.md2.lastDrawType[fIndex] == 1)
+												if(playInfo.player.lastDrawType[fIndex] == 1)
 												{
 													dataInfo.ActiveCount++;
 												}
@@ -972,7 +972,7 @@ namespace MusicMatrix
 					// mode holds for the whole drag.
 					if(isScrollingMatrix == false)
 					{
-						playInfo.md2.lastDrawStatus[fIndex] = false;
+						playInfo.player.lastDrawStatus[fIndex] = false;
 						Globals.clearFingerID("m2", fingerID);
 					}
 

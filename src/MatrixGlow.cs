@@ -13,7 +13,7 @@ namespace MusicMatrix
 		public float b;
 		public uint ox;				// original unscaled x.
 		public uint oy;				// original unscaled y.
-		public int index;			// original list that this glow came from eg. MEI liveplay index,
+		public int index;			// original list that this glow came from eg. editMatrixIndex liveplay index,
 									// or -1 for generic tutorial only glow.
 		public long initMS;			// when was this glow created.
 		public long currentMS;

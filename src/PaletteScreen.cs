@@ -21,38 +21,38 @@ namespace MusicMatrix {
 		}
 
 		public static void playerWidgetInit( PlaybackInfo playInfo ) {
-			matrixPlayer md2 = playInfo.md2;
+			matrixPlayer player = playInfo.player;
 			playInfo.UIScene = new Sce.PlayStation.HighLevel.UI.Scene();
 			int xOffset = 0;
 			int yOffset = 0;
 			getPaletteScreenOffset( ref xOffset, ref yOffset );
 
-			md2.paletteScreenButton = new jSampleButton2[ 10 ];
+			player.paletteScreenButton = new jSampleButton2[ 10 ];
 
 			paletteDisplayInfo.paletteButtonList.Clear();
 			jButton button = null;
 
 			button = new jButton( 1, Globals.screenWidth-95, 370, 80, 80 );
 			paletteDisplayInfo.paletteButtonList.Add( button );
-			md2.paletteScreenButton[ 0 ] = new jSampleButton2( (int) button.bX, (int) button.bY, (int) button.bW, (int) button.bH, ref playInfo.UIScene );
-			md2.paletteScreenButton[ 0 ].setCallback( Callbacks.StopAllCallback );
-			md2.paletteScreenButton[ 0 ].imageButton.Name = "STOP";
-			md2.paletteScreenButton[ 0 ].imageButton.BackgroundFilterColor = new UIColor( 1, 0, 1, 0 );
-			md2.paletteScreenButton[ 0 ].SetText( "" );
-			md2.paletteScreenButton[ 0 ].imageButton.TouchEventReceived += buttonReceive;
+			player.paletteScreenButton[ 0 ] = new jSampleButton2( (int) button.bX, (int) button.bY, (int) button.bW, (int) button.bH, ref playInfo.UIScene );
+			player.paletteScreenButton[ 0 ].setCallback( Callbacks.StopAllCallback );
+			player.paletteScreenButton[ 0 ].imageButton.Name = "STOP";
+			player.paletteScreenButton[ 0 ].imageButton.BackgroundFilterColor = new UIColor( 1, 0, 1, 0 );
+			player.paletteScreenButton[ 0 ].SetText( "" );
+			player.paletteScreenButton[ 0 ].imageButton.TouchEventReceived += buttonReceive;
 
 			float buttonW = 310;
 			float buttonH = 50;
 			button = new jButton( 3, -192, 25, buttonW, buttonH );
 			paletteDisplayInfo.paletteButtonList.Add( button );
-			md2.paletteScreenButton[ 1 ] = new jSampleButton2( (int) button.bX, (int) button.bY, (int) button.bW, (int) button.bH, ref playInfo.UIScene );
-			md2.paletteScreenButton[ 1 ].setCallback( Callbacks.paletteOptionsCallback );
-			md2.paletteScreenButton[ 1 ].imageButton.Name = "OPTIONS";
-			md2.paletteScreenButton[ 1 ].imageButton.BackgroundFilterColor = new UIColor( 1, 0, 1,0);
-			md2.paletteScreenButton[ 1 ].SetText( "" );
-			md2.paletteScreenButton[ 1 ].imageButton.TouchEventReceived += buttonReceive;
+			player.paletteScreenButton[ 1 ] = new jSampleButton2( (int) button.bX, (int) button.bY, (int) button.bW, (int) button.bH, ref playInfo.UIScene );
+			player.paletteScreenButton[ 1 ].setCallback( Callbacks.paletteOptionsCallback );
+			player.paletteScreenButton[ 1 ].imageButton.Name = "OPTIONS";
+			player.paletteScreenButton[ 1 ].imageButton.BackgroundFilterColor = new UIColor( 1, 0, 1,0);
+			player.paletteScreenButton[ 1 ].SetText( "" );
+			player.paletteScreenButton[ 1 ].imageButton.TouchEventReceived += buttonReceive;
 
-			md2.buttonCount = 2;
+			player.buttonCount = 2;
 
 			Sce.PlayStation.HighLevel.UI.UISystem.SetScene( playInfo.UIScene, null );
 		}
@@ -112,7 +112,7 @@ namespace MusicMatrix {
 			paletteDisplayInfo.zoomSourcePosX = paletteDisplayInfo.zoomCurrentPosX;
 			paletteDisplayInfo.zoomSourcePosY = paletteDisplayInfo.zoomCurrentPosY;
 
-			playInfo.mei = cell;
+			playInfo.editMatrixIndex = cell;
 
 			Globals.transitionFlag = true;
 			Globals.transitionState = 0;
@@ -166,7 +166,7 @@ namespace MusicMatrix {
 			// began is not passed to the cells, even if the slider clears onUI during this frame.
 			bool onUIFlagSave = playInfo.onUI;
 
-			playInfo.md2.processMatrixGlow( playInfo, playInfo.matrixProcessGlowList );
+			playInfo.player.processMatrixGlow( playInfo, playInfo.matrixProcessGlowList );
 
 			if ( Globals.messageBox ) {
 				return;
@@ -202,7 +202,7 @@ namespace MusicMatrix {
 			int editMode = 0;
 			int pf = 0;
 			int s;
-			matrixPlayer md2 = playInfo.md2;
+			matrixPlayer player = playInfo.player;
 
 			foreach ( TouchData wtd in playInfo.touchDataList ) {
 				s = wtd.ID;
@@ -216,20 +216,20 @@ namespace MusicMatrix {
 					// Touch coordinates are normalised; the +0.5 recentres them, and they are
 					// scaled to screen pixels. The stored point is then moved by 2 pixels, while
 					// px and py keep the unshifted values.
-					md2.pointX[ pf ] = (int) ( (wtd.X+.5f)*Globals.actualScreenWidth/Globals.screenScaleX );
-					md2.pointY[ pf ] = (int) ((wtd.Y+.5f)*Globals.actualScreenHeight/Globals.screenScaleY);
-					int px = md2.pointX[ pf ];
-					int py = md2.pointY[ pf ];
-					md2.pointX[ pf ] += 2;
-					md2.pointY[ pf ] += 2;
+					player.pointX[ pf ] = (int) ( (wtd.X+.5f)*Globals.actualScreenWidth/Globals.screenScaleX );
+					player.pointY[ pf ] = (int) ((wtd.Y+.5f)*Globals.actualScreenHeight/Globals.screenScaleY);
+					int px = player.pointX[ pf ];
+					int py = player.pointY[ pf ];
+					player.pointX[ pf ] += 2;
+					player.pointY[ pf ] += 2;
 					LivePlay lp2 = playInfo.dataToSave.livePlay;
 					getCellSize( lp2, ref w, ref h, ref dw, ref dh, 8 );
 					// Subtracting the border and palette offset, then dividing by the cell size,
 					// maps a touch to a grid column. A touch left of the grid makes the difference
 					// negative, and the cast to uint turns it into a huge value, so cx fails the
 					// cx < 8 test instead of going negative.
-					uint cx = (uint) (md2.pointX[ pf ] - (int) (borderSize / 2) - (int)paletteDisplayInfo.xPos ) / w;
-					uint cy = (uint) (md2.pointY[ pf ] - (int) (borderSize / 2) - (int)paletteDisplayInfo.yPos ) / h;
+					uint cx = (uint) (player.pointX[ pf ] - (int) (borderSize / 2) - (int)paletteDisplayInfo.xPos ) / w;
+					uint cy = (uint) (player.pointY[ pf ] - (int) (borderSize / 2) - (int)paletteDisplayInfo.yPos ) / h;
 					// The cell index is row-major with 8 columns; for example cx = 3, cy = 2 gives
 					// cell 19. It is computed even when the touch is off the grid, so check
 					// touchOnCellFlag before using it.
@@ -311,7 +311,7 @@ namespace MusicMatrix {
 				if ( touchData.Status == TouchStatus.Move ) {
 
 					if ( playInfo.editMatrixNumber[ fingerIndex ] != -1 ) {
-						int py = playInfo.md2.pointY[ fingerIndex ]; 
+						int py = playInfo.player.pointY[ fingerIndex ]; 
 						// yO is the top of the row of the cell where the drag began, taken from
 						// editCellNum in the caller. The volume therefore follows that cell even
 						// when the finger moves onto another row.
@@ -334,7 +334,7 @@ namespace MusicMatrix {
 							float newVolume = getMatrixVolume( playInfo, PaletteDisplay.editCellNum[ fingerIndex ] );
 							tutorial.modifyValue( newVolume, 1 );
 							if ( newVolume != oldVolume ) {
-								tutorial.setEndXY( playInfo.md2.pointX[fingerIndex], playInfo.md2.pointY[fingerIndex] );
+								tutorial.setEndXY( playInfo.player.pointX[fingerIndex], playInfo.player.pointY[fingerIndex] );
 							}
 						} else {
 							jConsole.WriteLine( "caught problem..." );
@@ -395,7 +395,7 @@ namespace MusicMatrix {
 
 							cell_initPaletteTouchDown( playInfo, fingerIndex, cell );
 
-							tutorial.createEntry( playInfo.md2.pointX[fingerIndex], playInfo.md2.pointY[fingerIndex], "<not set>", tutorial.action.doNothing );
+							tutorial.createEntry( playInfo.player.pointX[fingerIndex], playInfo.player.pointY[fingerIndex], "<not set>", tutorial.action.doNothing );
 							tutorial.addValue( cell );
 						} else {
 							cell_clearPaletteTouchDown( playInfo, fingerIndex );						
@@ -538,7 +538,7 @@ namespace MusicMatrix {
 		}
 
 		public static void cell_setInitialTouchInfo( PlaybackInfo playInfo, int fingerIndex ) {
-			playInfo.initialYPos[ fingerIndex ] = playInfo.md2.pointY[fingerIndex];
+			playInfo.initialYPos[ fingerIndex ] = playInfo.player.pointY[fingerIndex];
 			playInfo.editMatrixTimer[ fingerIndex ] = playInfo.stopwatch.ElapsedMilliseconds;
 		}
 
@@ -558,7 +558,7 @@ namespace MusicMatrix {
 
 		public static bool cell_checkForVolumeEditMode( PlaybackInfo playInfo, int fingerIndex, uint cellHeight ) {
 			long td = playInfo.stopwatch.ElapsedMilliseconds - playInfo.editMatrixTimer[ fingerIndex ];
-			int yi = System.Math.Abs( playInfo.initialYPos[ fingerIndex ] - playInfo.md2.pointY[ fingerIndex ] );
+			int yi = System.Math.Abs( playInfo.initialYPos[ fingerIndex ] - playInfo.player.pointY[ fingerIndex ] );
 
 			// Volume editing is entered only for a cell with ActiveCount > 0. Dragging an empty
 			// cell never changes its volume.
@@ -803,7 +803,7 @@ namespace MusicMatrix {
 		}
 
 		public static void paletteDraw( PlaybackInfo playInfo, float globalFade ) {
-			matrixPlayer md2 = playInfo.md2;
+			matrixPlayer player = playInfo.player;
 
 			uint w;
 			uint h;
@@ -882,7 +882,7 @@ namespace MusicMatrix {
 			UIColor buttonColor = palette.text;
 
 			jButton button = (jButton) paletteDisplayInfo.paletteButtonList[ 1 ]; 
-			buttonColor = button.GetButtonState( Globals.playInfo.md2.paletteScreenButton[ 1 ].imageButton );
+			buttonColor = button.GetButtonState( Globals.playInfo.player.paletteScreenButton[ 1 ].imageButton );
 			buttonColor = palette.white;
 			if ( ( buttonFade.mask & buttonFade.mask_menuButton ) != 0 ) {
 				buttonFade.mask &= ~buttonFade.mask_menuButton;
@@ -912,7 +912,7 @@ namespace MusicMatrix {
 
 
 			button = (jButton) paletteDisplayInfo.paletteButtonList[ 0 ]; 
-			buttonColor = button.GetButtonState( Globals.playInfo.md2.paletteScreenButton[ 0 ].imageButton );
+			buttonColor = button.GetButtonState( Globals.playInfo.player.paletteScreenButton[ 0 ].imageButton );
 			buttonColor = palette.white;
 
 			if ( ( buttonFade.mask & buttonFade.mask_stopButton ) != 0 ) {

@@ -271,8 +271,8 @@ namespace MusicMatrix
 						if(sampleInfoList[index].ID == "original")
 						{
 							// With solo on, only voices of the instrument whose mi.number equals
-							// mei stay audible; the others keep playing at zero volume.
-							if((!playInfo.soloSwitch) || mi.number == playInfo.mei)
+							// editMatrixIndex stay audible; the others keep playing at zero volume.
+							if((!playInfo.soloSwitch) || mi.number == playInfo.editMatrixIndex)
 							{
 								sampleInfoList[index].soundPlayer.Volume 
 									= sampleInfoList[index].mi.volume *Globals.noiseGateVolume * gate;
@@ -284,7 +284,7 @@ namespace MusicMatrix
 						}
 						else
 						{
-							if((!playInfo.soloSwitch) || mi.number == playInfo.mei)
+							if((!playInfo.soloSwitch) || mi.number == playInfo.editMatrixIndex)
 							{
 								sampleInfoList[index].soundPlayer.Volume 
 									= sampleInfoList[index].volume * Globals.noiseGateVolume * gate;
@@ -322,14 +322,14 @@ namespace MusicMatrix
 		public List<MatrixGlow> matrixProcessGlowList = new List<MatrixGlow>();	
 		public MatrixGlowBank matrixNewGlowBank = new MatrixGlowBank();
 		public DataToSave dataToSave;
-		public  int  mei = 0;
+		public  int  editMatrixIndex = 0;
 		public   bool EditMatrixScreen = false;
 		public   bool swapScreen = false;
 		public   bool editMatrixButton = true;
 		public long[] editMatrixTimer;
 		public int[] editMatrixNumber;
 		public int[] initialYPos;
-		public matrixPlayer md2;
+		public matrixPlayer player;
 		public bool[] readyToEditMatrix;
 		public bool onUI;
 		public bool soloSwitch;
@@ -411,7 +411,7 @@ namespace MusicMatrix
 			
 			automationSwitch = false;
 			soloSwitch = false;
-			mei = 0;
+			editMatrixIndex = 0;
 			swapScreen = false;
 			EditMatrixScreen = false;
 			editMatrixButton = true;
@@ -522,7 +522,7 @@ namespace MusicMatrix
 			playInfo.UIScene = new Sce.PlayStation.HighLevel.UI.Scene();
 
 			playInfo.dataToSave = new DataToSave();
-			playInfo.mei = 0;
+			playInfo.editMatrixIndex = 0;
 			
 			Globals.playInfo = playInfo;
 			
@@ -532,13 +532,13 @@ namespace MusicMatrix
 			
 			jConsole.WriteLine("timers init done");
 			
-			matrixPlayer _md2;
+			matrixPlayer _player;
 			
-			_md2 = new matrixPlayer(16, 12, playInfo);
-			playInfo.md2 = _md2;
+			_player = new matrixPlayer(16, 12, playInfo);
+			playInfo.player = _player;
 			
 			// Each live-play cell gets a stable ID and number from its list index and starts
-			// stopped. mi.number is compared with mei for solo.
+			// stopped. mi.number is compared with editMatrixIndex for solo.
 			for(int count = 0; count < playInfo.dataToSave.livePlay.livePlayCellList.Count; count++)
 			{
 				MatrixInfo mi;
@@ -947,7 +947,7 @@ namespace MusicMatrix
 						playInfo.textBank1.zoom(alpha);
 					
 						//Buttons...
-						matrixPlayer mp = playInfo.md2;
+						matrixPlayer mp = playInfo.player;
 						for(int i = 0; i < mp.buttonCount; i++)
 						{
 							mp.matrixScreenButton[i].imageButton.Alpha = alpha;
@@ -981,7 +981,7 @@ namespace MusicMatrix
 						playInfo.textBank1.zoom(alpha);
 					
 						//Buttons...
-						matrixPlayer mp = playInfo.md2;
+						matrixPlayer mp = playInfo.player;
 						for(int i = 0; i < mp.buttonCount; i++)
 						{
 							mp.paletteScreenButton[i].imageButton.Alpha = alpha;

@@ -76,7 +76,7 @@ namespace MusicMatrix
 
 
 			checkBPMChange(playInfo);
-			checkInstrumentStatus(ref playInfo.md2.rackBankInfoList, ref playInfo);
+			checkInstrumentStatus(ref playInfo.player.rackBankInfoList, ref playInfo);
 			
 			// Elapsed time since the stopwatch was last reset, read once per update so every
 			// matrix in this pass sees the same moment.
@@ -297,13 +297,13 @@ namespace MusicMatrix
 								// each matrix flashes only for its first active note in the step.
 								if(playInfo.EditMatrixScreen == true)
                                 {
-                                    if (currentMI.ID == playInfo.dataToSave.livePlay.livePlayCellList[playInfo.mei].ID)
+                                    if (currentMI.ID == playInfo.dataToSave.livePlay.livePlayCellList[playInfo.editMatrixIndex].ID)
                                     {
 										if(flashGlowBankCellNumber >= 0)
 										{
 											dotFlag = true;
 										}
-                                        playInfo.md2.addFlash(playInfo.mei, flashGlowBankCellNumber, cp, j, playInfo);
+                                        playInfo.player.addFlash(playInfo.editMatrixIndex, flashGlowBankCellNumber, cp, j, playInfo);
                                     }
                                 }
                                 else
@@ -317,7 +317,7 @@ namespace MusicMatrix
 											dotFlag = true;
 										}
 										
-                                        playInfo.md2.addFlash((int)currentMI.number, flashGlowBankCellNumber, cp, j, playInfo);
+                                        playInfo.player.addFlash((int)currentMI.number, flashGlowBankCellNumber, cp, j, playInfo);
                                     }
                                 }
 
@@ -338,7 +338,7 @@ namespace MusicMatrix
 
 			// Called a second time so the instruments added in this pass are checked in the same
 			// update.
-			checkInstrumentStatus(ref playInfo.md2.rackBankInfoList, ref playInfo);
+			checkInstrumentStatus(ref playInfo.player.rackBankInfoList, ref playInfo);
 			
 			// The slot is handed over for drawing only if a flash went into it.
 			if(dotFlag)

@@ -659,8 +659,8 @@ public class fileList
 }
 
 	/// <summary>
-	/// Vertical slider that sets transpose for the cell at Globals.playInfo.mei, in the range -24
-	/// to +12.
+	/// Vertical slider that sets transpose for the cell at Globals.playInfo.editMatrixIndex, in the
+	/// range -24 to +12.
 	/// </summary>
 	public class transposeSlider
 	{
@@ -697,7 +697,7 @@ public class fileList
 		slider.FillValue = true;
 		slider.MinValue = -24;
 		slider.MaxValue = 12;
-		MatrixInfo mi = Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.mei];
+		MatrixInfo mi = Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.editMatrixIndex];
 		slider.Value = mi.transpose;
 		slider.ValueChanging += updateSlider;					
 		panel.AddChildLast	( slider );	
@@ -716,7 +716,7 @@ public class fileList
       {
 		Globals.playInfo.touchDataList.Clear();
 		Slider s = sender as Slider;
-		MatrixInfo mi = Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.mei];
+		MatrixInfo mi = Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.editMatrixIndex];
 		// The slider value is truncated to a whole number of steps on every move.
 		mi.transpose = (int)s.Value;
       }

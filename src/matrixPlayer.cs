@@ -222,10 +222,10 @@ namespace MusicMatrix
 			}
 		}
 		/// <summary>
-		/// Copies ready glows whose index matches the edited matrix (mei), or whose index is -1,
-		/// into processGlowList, then marks each ready list processed. Glows for other matrices are
-		/// discarded. It then grows each glow by 40 per frame until the expand time passes, shrinks
-		/// it by 40 after that, and removes it once w drops below 1.
+		/// Copies ready glows whose index matches the edited matrix (editMatrixIndex), or whose index
+		/// is -1, into processGlowList, then marks each ready list processed. Glows for other matrices
+		/// are discarded. It then grows each glow by 40 per frame until the expand time passes,
+		/// shrinks it by 40 after that, and removes it once w drops below 1.
 		/// </summary>
 		public void processMatrixGlow(PlaybackInfo playInfo, List<MatrixGlow> processGlowList)
 		{
@@ -237,7 +237,7 @@ namespace MusicMatrix
 					{
 						MatrixGlow mg;
 						MatrixGlow source = playInfo.matrixNewGlowBank.glowList[i].list[j];
-						if(source.index == playInfo.mei || source.index==-1)
+						if(source.index == playInfo.editMatrixIndex || source.index==-1)
 						{
 							mg = new MatrixGlow();
 							mg.index = source.index;
@@ -337,7 +337,7 @@ namespace MusicMatrix
 			int _y = (int)y + yOffset;
 			int _x = (int)x + xOffset;
 
-			MatrixInfo mi = playInfo.dataToSave.livePlay.livePlayCellList[playInfo.mei];
+			MatrixInfo mi = playInfo.dataToSave.livePlay.livePlayCellList[playInfo.editMatrixIndex];
 
 			if((_y>=0) && (_y < ys) && (_x>=0) && (_x < xs))
 			{
@@ -364,7 +364,7 @@ namespace MusicMatrix
 			float[] fg = new float[8];
 			float[] fb = new float[8];
 
-			MatrixInfo mi = playInfo.dataToSave.livePlay.livePlayCellList[playInfo.mei];
+			MatrixInfo mi = playInfo.dataToSave.livePlay.livePlayCellList[playInfo.editMatrixIndex];
 
 			float r, g, b;
 			int n;

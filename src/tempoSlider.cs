@@ -31,7 +31,7 @@ namespace MusicMatrix
 		
 	public tempoSlider(ref Scene UIScene, String processTitle, String processID, UIColor colr, int xOffset, int yOffset, int width, int height,int backX, int backY, int backWidth, int backHeight)
 	{
-		MatrixInfo q = Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.mei];
+		MatrixInfo q = Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.editMatrixIndex];
 		
 		panel = new Panel();
 		panel.SetPosition(backX, backY);

@@ -247,7 +247,7 @@ namespace MusicMatrix
 
             else if (ti.widgetToProcess == tutorial.widget.matrixBit)
             {
-                MatrixInfo mi = Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.mei];
+                MatrixInfo mi = Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.editMatrixIndex];
                 uint y = Convert.ToUInt32(ti.val[0]);
                 uint x = Convert.ToUInt32(ti.val[1]);
                 int oldStatus = mi.matrixArray[y][x].status;
@@ -281,12 +281,12 @@ namespace MusicMatrix
                 ypos = (matrixDisplayInfo.sliderList[0].y + matrixDisplayInfo.sliderList[0].h) - ypos;
                 matrixDisplayInfo.sliderList[0].handleYPos = (int)ypos;
                 matrixDisplayInfo.sliderList[0].current = transposeVal;
-                Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.mei].transpose = transposeVal;
+                Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.editMatrixIndex].transpose = transposeVal;
             }
             else if (ti.widgetToProcess == tutorial.widget.automation)
             {
                 // automation data slider
-                MatrixInfo mi = Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.mei];
+                MatrixInfo mi = Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.editMatrixIndex];
                 uint sourceVal = Convert.ToUInt32(ti.val[0]);
                 uint destVal = Convert.ToUInt32(ti.val[1]);
                 // val[0] is the index into automationData and val[1] the value stored there.
@@ -310,7 +310,7 @@ namespace MusicMatrix
             {
                 bool loopFlag = Convert.ToBoolean(ti.val[0]);
                 jConsole.WriteLine("loop: " + loopFlag);
-                MatrixInfo mi = Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.mei];
+                MatrixInfo mi = Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.editMatrixIndex];
                 mi.onceOffFlag = loopFlag;
             }
             else if (ti.widgetToProcess == tutorial.widget.instrumentButton)
@@ -342,7 +342,7 @@ namespace MusicMatrix
                 jConsole.WriteLine("Scroll panel:" + delta2);
                 Globals.instrumentsMenu.lPanel2.Move((float)-delta2);
 
-                MatrixInfo mi = Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.mei];
+                MatrixInfo mi = Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.editMatrixIndex];
                 mi.instrument = index;
 
             }
@@ -382,7 +382,7 @@ namespace MusicMatrix
                 jConsole.WriteLine("Scroll panel:" + delta2);
                 Globals.effectsMenu.lPanel2.Move((float)-delta2);
 
-                MatrixInfo mi = Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.mei];
+                MatrixInfo mi = Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.editMatrixIndex];
                 mi.FXType = index;
 
             }

@@ -11,18 +11,18 @@ namespace MusicMatrix.Tests
 		public void ModeButtonCyclesEditPlayEditFxForSynthSkipsFxForDrumsAndIgnoresBreakbeat()
 		{
 			Session.Reset();
-			Session.Play.mei = 0;
+			Session.Play.editMatrixIndex = 0;
 			MatrixEditScreen.matrixWidgetInit(Session.Play);
 			Globals.editType = Globals.EDIT_ONLY;
 			int[] synth = Enumerable.Range(0, 3).Select(i => { Callbacks.editMatrixModeCallback(null, null); return Globals.editType; }).ToArray();
 			Assert.Equal(new[] { 1, 2, 0 }, synth);
 
-			Session.Play.mei = 16;
+			Session.Play.editMatrixIndex = 16;
 			int[] drums = Enumerable.Range(0, 2).Select(i => { Callbacks.editMatrixModeCallback(null, null); return Globals.editType; }).ToArray();
 			Assert.Equal(new[] { 1, 0 }, drums);
 			Assert.False(Session.Play.automationSwitch);
 
-			Session.Play.mei = 24;
+			Session.Play.editMatrixIndex = 24;
 			Callbacks.editMatrixModeCallback(null, null);
 			Assert.Equal(0, Globals.editType);
 		}
@@ -42,7 +42,7 @@ namespace MusicMatrix.Tests
 			PlaybackInfo play = Session.Play;
 			for (int i = 0; i < 400; i++)
 			{
-				audioUpdateClass.checkInstrumentStatus(ref play.md2.rackBankInfoList, ref play);
+				audioUpdateClass.checkInstrumentStatus(ref play.player.rackBankInfoList, ref play);
 				Thread.Sleep(5);
 			}
 

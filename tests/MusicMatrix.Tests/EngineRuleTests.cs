@@ -16,7 +16,7 @@ namespace MusicMatrix.Tests
 			info.rack = rack;
 			info.mi = play.dataToSave.livePlay.livePlayCellList[0];
 			play.instrumentInfoList.Add(info);
-			Sound sound = play.md2.rackBankInfoList[rack].instrumentBankInfoList[0].soundBank[0];
+			Sound sound = play.player.rackBankInfoList[rack].instrumentBankInfoList[0].soundBank[0];
 			for (int i = 0; i < count; i++)
 			{
 				info.addSamplePlayer(ref play, info.mi, 0.1f, 0, volume, 0, sound, "FX");

@@ -32,11 +32,11 @@ namespace MusicMatrix.Tests
 			Play.stopwatch = new System.Diagnostics.Stopwatch();
 			Play.stopwatch2 = new System.Diagnostics.Stopwatch();
 			Play.stopwatch.Start();
-			Play.md2 = new matrixPlayer(16, 12, Play);
+			Play.player = new matrixPlayer(16, 12, Play);
 			Reset();
 			FileAccess.LOAD_THREAD();
 			iconBank.patchTextures();
-			Play.md2.patchTextures(Play);
+			Play.player.patchTextures(Play);
 			MatrixDisplay.init();
 			PaletteDisplay.init();
 			Console.SetOut(printed);
