@@ -413,7 +413,7 @@ namespace MusicMatrix
             background.AddChildLast(panel);
 
             lPanel = new ListPanel();
-             lPanel2 = lPanel;
+             listPanel = lPanel;
             lPanel.Name = processID;
             lPanel.ScrollBarVisibility = ScrollBarVisibility.ScrollingVisible;
             lPanel.BackgroundColor = new UIColor(0.0f, 0.0f, 0.0f, 0.5f);
@@ -527,7 +527,7 @@ namespace MusicMatrix
         }
         public static Panel background = null;
         public static ListPanel lPanel;
-        public ListPanel lPanel2;
+        public ListPanel listPanel;
         public static Panel panel;
         public static UIColor buttonColour;
         public static string menuType;

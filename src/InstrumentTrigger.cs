@@ -30,7 +30,7 @@ namespace MusicMatrix
 		/// Per rack, the count of filled slots in timeStampArray; initTimeStamp clears rows 1 and
 		/// 2, and checkTimeStamp searches only that many slots.
 		/// </summary>
-		public static int[] tSA_ptr = new int[3];
+		public static int[] timeStampCount = new int[3];
 
 		/// <summary>
 		/// Last cell triggered per finger, so one held finger fires once per cell rather than every
@@ -258,13 +258,13 @@ namespace MusicMatrix
 				int hs = mi.rack << 24;
 				hs |= instNum << 16;
 				hs |= b.filterOffset;
-				if (checkTimeStamp(ref timeStampArray,hs,mi.rack,tSA_ptr[mi.rack]) == false)
+				if (checkTimeStamp(ref timeStampArray,hs,mi.rack,timeStampCount[mi.rack]) == false)
 				{
-					timeStampArray[mi.rack,tSA_ptr[mi.rack]] = hs;
+					timeStampArray[mi.rack,timeStampCount[mi.rack]] = hs;
 					// The pointer stops at the row's last slot, which later hits then overwrite.
-					if (tSA_ptr[mi.rack] < timeStampSize - 1)
+					if (timeStampCount[mi.rack] < timeStampSize - 1)
 					{
-						tSA_ptr[mi.rack]++;
+						timeStampCount[mi.rack]++;
 					}
 					b.addSamplePlayer(ref playInfo,mi,speedOverride,cent,b.volume,0.0f,playInfo.player.rackBankInfoList[rackNum].instrumentBankInfoList[instNum].soundBank[b.filterOffset],"original");
 				}
@@ -282,8 +282,8 @@ namespace MusicMatrix
 
 		public static void initTimeStamp()
 		{
-			tSA_ptr[1]=0;
-			tSA_ptr[2]=0;
+			timeStampCount[1]=0;
+			timeStampCount[2]=0;
 		}
 
 		/// <summary>

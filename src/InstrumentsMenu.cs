@@ -23,7 +23,7 @@ namespace MusicMatrix
 		public float titleHeight = 0.0f;
 		public static Panel background = null;
 		
-		public ListPanel lPanel2 = null;
+		public ListPanel listPanel = null;
 
 		public static ListSectionCollection section;
 		
@@ -101,7 +101,7 @@ namespace MusicMatrix
 			background.AddChildLast(panel);
 
 			lPanel = new ListPanel();
-			lPanel2 = lPanel;
+			listPanel = lPanel;
 			lPanel.Name = processID;
 			lPanel.ScrollBarVisibility = ScrollBarVisibility.ScrollingVisible;
 			lPanel.BackgroundColor = new UIColor(0.0f, 0.0f, 0.0f, 1.0f);

@@ -339,7 +339,7 @@ namespace MusicMatrix
 		public delayPresetList	delayPresets;
 		
 		public Stopwatch stopwatch;
-		public Stopwatch stopwatch2;
+		public Stopwatch tempoStopwatch;
 		public float playDelta;
 		public float playLast;
 		public Sce.PlayStation.HighLevel.GameEngine2D.Scene matrixScene;
@@ -527,7 +527,7 @@ namespace MusicMatrix
 			Globals.playInfo = playInfo;
 			
 			playInfo.stopwatch = new Stopwatch();
-			playInfo.stopwatch2 = new Stopwatch();
+			playInfo.tempoStopwatch = new Stopwatch();
 			playInfo.stopwatch.Start();
 			
 			jConsole.WriteLine("timers init done");

@@ -14,8 +14,8 @@ namespace MusicMatrix
 			Globals.playInfo.dataToSave.livePlay.BPM = newBPM;	
 			
 			// we need to reset the stopwatch
-			Globals.playInfo.stopwatch2.Reset();
-			Globals.playInfo.stopwatch2.Start();
+			Globals.playInfo.tempoStopwatch.Reset();
+			Globals.playInfo.tempoStopwatch.Start();
 			// lastPT holds the steps from the previous update. Steps since that update are not
 			// added here.
 			Globals.playInfo.previousPT += Globals.playInfo.lastPT;
@@ -28,8 +28,8 @@ namespace MusicMatrix
 	    /// </summary>
 	    public static void resetStopwatch(ref PlaybackInfo playInfo)
 		{
-			playInfo.stopwatch2.Reset();
-			playInfo.stopwatch2.Start();
+			playInfo.tempoStopwatch.Reset();
+			playInfo.tempoStopwatch.Start();
 			playInfo.dataToSave.livePlay.startTimeMS = 0;
 			playInfo.previousPT = 0;
 			playInfo.lastCursorPosition = 2;
@@ -80,7 +80,7 @@ namespace MusicMatrix
 			
 			// Elapsed time since the stopwatch was last reset, read once per update so every
 			// matrix in this pass sees the same moment.
-			float playTimeTemp = playInfo.stopwatch2.ElapsedMilliseconds;
+			float playTimeTemp = playInfo.tempoStopwatch.ElapsedMilliseconds;
 			playInfo.playLast = playTimeTemp;
 			// Subtracting a negative start time adds it; startTimeMS is set to 0 whenever the
 			// stopwatch restarts, so this normally adds nothing.

@@ -340,7 +340,7 @@ namespace MusicMatrix
                 double delta2 = wp - scrollPanelPosRaw;
 
                 jConsole.WriteLine("Scroll panel:" + delta2);
-                Globals.instrumentsMenu.lPanel2.Move((float)-delta2);
+                Globals.instrumentsMenu.listPanel.Move((float)-delta2);
 
                 MatrixInfo mi = Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.editMatrixIndex];
                 mi.instrument = index;
@@ -380,7 +380,7 @@ namespace MusicMatrix
                 double delta2 = wp - scrollPanelPosRaw;
 
                 jConsole.WriteLine("Scroll panel:" + delta2);
-                Globals.effectsMenu.lPanel2.Move((float)-delta2);
+                Globals.effectsMenu.listPanel.Move((float)-delta2);
 
                 MatrixInfo mi = Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.editMatrixIndex];
                 mi.FXType = index;

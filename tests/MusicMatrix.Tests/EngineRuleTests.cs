@@ -87,7 +87,7 @@ namespace MusicMatrix.Tests
 
 			// A full table keeps taking new hits in its last slot.
 			System.Array.Clear(InstrumentTrigger.timeStampArray);
-			InstrumentTrigger.tSA_ptr[1] = (int)InstrumentTrigger.timeStampSize - 1;
+			InstrumentTrigger.timeStampCount[1] = (int)InstrumentTrigger.timeStampSize - 1;
 			InstrumentTrigger.addInstrument(play, drums, 0, 1, -1);
 			InstrumentTrigger.addInstrument(play, drums, 0, 2, -1);
 			Assert.Equal(2, App.Sounds(Session.Printed()).Count);

@@ -30,7 +30,7 @@ namespace MusicMatrix.Tests
 			Play.dataToSave = new DataToSave();
 			Globals.playInfo = Play;
 			Play.stopwatch = new System.Diagnostics.Stopwatch();
-			Play.stopwatch2 = new System.Diagnostics.Stopwatch();
+			Play.tempoStopwatch = new System.Diagnostics.Stopwatch();
 			Play.stopwatch.Start();
 			Play.player = new matrixPlayer(16, 12, Play);
 			Reset();
