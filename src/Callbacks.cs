@@ -15,7 +15,7 @@ namespace MusicMatrix
 	    /// </summary>
 	    public static void onceOffCallback(object sender, TouchEventArgs e)
 		{
-			MatrixInfo mi = Globals.playInfo.dataToSave.livePlay.livePlayCellList[(int)Globals.playInfo.editMatrixIndex];
+			MatrixInfo mi = Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.editMatrixIndex];
 			
 
 
@@ -248,8 +248,8 @@ namespace MusicMatrix
 	    /// </summary>
 	    public static void editMatrixModeCallback(object sender, TouchEventArgs e)
 		{
-			MatrixInfo mi = Globals.playInfo.dataToSave.livePlay.livePlayCellList[(int)Globals.playInfo.editMatrixIndex];
-			int rack = (int)mi.rack;
+			MatrixInfo mi = Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.editMatrixIndex];
+			int rack = mi.rack;
 
 			if(rack != Globals.insBreakBeatIndex)
 			{

@@ -63,8 +63,8 @@ namespace MusicMatrix
             // removing it in close or fullClose removes the whole menu.
             background = new Panel();
             background.SetPosition(0, 0);
-            background.Width =(float) Globals.actualScreenWidth;
-            background.Height = (float) Globals.actualScreenHeight;
+            background.Width = Globals.actualScreenWidth;
+            background.Height = Globals.actualScreenHeight;
             background.BackgroundColor = new UIColor(0.0f, 0.0f, 0.0f, 0.8f);
             UIScene.RootWidget.AddChildLast(background);
             titleHeight = 0;
@@ -400,8 +400,8 @@ namespace MusicMatrix
             buttonColour = colr;
             background = new Panel();
             background.SetPosition(backX,backY);
-            background.Width =(float) Globals.actualScreenWidth;
-            background.Height = (float) backHeight;
+            background.Width = Globals.actualScreenWidth;
+            background.Height = backHeight;
             background.BackgroundColor = new UIColor(0.0f, 0.0f, 0.0f, 0.8f);
             UIScene.RootWidget.AddChildLast(background);
             titleHeight = 0;
@@ -457,11 +457,11 @@ namespace MusicMatrix
             // index.
             if(tutorial.createTutorial == true)
             {
-                float h = b.Height * ((float)Globals.screenHeight / (float)Globals.actualScreenHeight);
-                float w = b.Width * ((float)Globals.screenWidth / (float)Globals.actualScreenWidth);
+                float h = b.Height * ((float)Globals.screenHeight / Globals.actualScreenHeight);
+                float w = b.Width * ((float)Globals.screenWidth / Globals.actualScreenWidth);
                 ListPanelItem item = (ListPanelItem)b.Parent;
-                float y = item.Y * ((float)Globals.screenHeight / (float)Globals.actualScreenHeight);
-                float x = item.X * ((float)Globals.screenWidth / (float)Globals.actualScreenWidth);
+                float y = item.Y * ((float)Globals.screenHeight / Globals.actualScreenHeight);
+                float x = item.X * ((float)Globals.screenWidth / Globals.actualScreenWidth);
                 tutorial.createEntry(x + w/2, y +h/2, tutorial.widget.echoSelect, tutorial.action.on);
                 tutorial.addValue(id);
                 tutorial.addValue(b.Height);

@@ -89,7 +89,7 @@ namespace MusicMatrix
 			}
 			else
 			{
-				progress = (float) filesLoaded / (float) totalFiles;
+				progress = (float) filesLoaded / totalFiles;
 				
 			}
 				
@@ -363,7 +363,7 @@ namespace MusicMatrix
 					string[] fileNames = FileAccess.getFilesInFolder (Globals.LoadRootFolder + "Tutorials");
 					file.Clear ();		
 					
-					for (i = 0;i < (int) fileNames.Length; i++)
+					for (i = 0;i < fileNames.Length; i++)
 					{					
 						jConsole.WriteLine ("loading:" + fileNames[i]);
 						tutorialInfoList tutList = tutorial.deSerializeXML (fileNames[i]);
@@ -414,7 +414,7 @@ namespace MusicMatrix
 					
 					uint maxIndex = 0;
 					
-					for (i = 0;i < (int) fileNames.Length; i++)
+					for (i = 0;i < fileNames.Length; i++)
 					{
 						// Every saved file name must start with five digits; any other name makes
 						// Convert throw.
@@ -437,7 +437,7 @@ namespace MusicMatrix
 					
 					file.Clear ();		
 					
-					for (i = 0;i < (int) fileNames.Length; i++)
+					for (i = 0;i < fileNames.Length; i++)
 					{					
 						fileLoadSave_TopLevel fdata = new fileLoadSave_TopLevel();
 						jConsole.WriteLine ("loading:" + fileNames[i]);

@@ -205,12 +205,12 @@ namespace MusicMatrix
 			float v;
 			// The automation row for this column picks the sample bank, and xpos must be below
 			// automationData.Count.
-			v = (float)mi.automationData[(int)xpos];
+			v = mi.automationData[(int)xpos];
 
 			v++;
 			// v runs from 1/ys to 1, so ff runs from about 1 up to maxSR+1. If ff is exactly 8 the
 			// note is skipped but still reported as added.
-			v /= (float)mi.ys;		
+			v /= mi.ys;		
 			float ff = (v * maxSR) + 1;
 			if (ff == 8.0f)
 			{
@@ -220,9 +220,9 @@ namespace MusicMatrix
 
 			// Higher automation chooses a lower bank index. With maxSR 7 and v 0.5, ff is 3.5
 			// after the minus one, giving offset 7-3 = 4.
-			b.filterOffset = (int)maxSR - ((int)ff);
+			b.filterOffset = maxSR - ((int)ff);
 
-			b.ySeqPos = (int)ypos + (int)trans;
+			b.ySeqPos = (int)ypos + trans;
 			// Pitch is in cents: 100 per semitone step of the row plus transpose.
 			int cent = b.ySeqPos*100;
 

@@ -215,9 +215,9 @@ namespace MusicMatrix
 				float fX = lpi.X * (Globals.screenWidth / (float)Globals.actualScreenWidth);
 				
 				tutorial.createEntry(fX+fW/2, fY+fH/2, tutorial.widget.instrumentSelect, tutorial.action.on);
-				tutorial.addValue((int)j);
-				tutorial.addValue((float)btn.Height);
-				tutorial.addValue((float)lpi.Y);
+				tutorial.addValue(j);
+				tutorial.addValue(btn.Height);
+				tutorial.addValue(lpi.Y);
 				tutorial.finishEntry("");
 			}
 						

@@ -188,8 +188,8 @@ namespace MusicMatrix
 		yOffset -= matrixDisplayInfo.zoomCurrentPosY;
 		yOffset += Globals.screenHeight/2;
 		
-		xOffset += (int)cellPadding/2;
-		yOffset += (int)cellPadding/2;
+		xOffset += cellPadding/2;
+		yOffset += cellPadding/2;
 	}
 	
 	/// <summary>
@@ -388,7 +388,7 @@ namespace MusicMatrix
 		
 		PAD_X = 80;
 		
-		PAD_Y = (uint)((float)PAD_Y * 1.3f);
+		PAD_Y = (uint)(PAD_Y * 1.3f);
 		
 		PaletteScreen.displayPaletteCell(false, playInfo, playInfo.editMatrixIndex, paletteXPos, paletteYPos, PAD_X + fontScale, largeCellHeight, PAD_X, PAD_Y, fontScale, mod);
 
@@ -410,7 +410,7 @@ namespace MusicMatrix
 			int strWidth = JPGraphics.JPFont_Numbers.GetTextWidth(myStr);
 			
 			// Centres the transpose number on a point about 1/3.5 across the pitch slider.
-			int xOff = matrixDisplayInfo.sliderList[0].x + (int)((float)matrixDisplayInfo.sliderList[0].w / 3.5f) - (int)strWidth / 2; 
+			int xOff = matrixDisplayInfo.sliderList[0].x + (int)(matrixDisplayInfo.sliderList[0].w / 3.5f) - strWidth / 2; 
 			playInfo.textBank1.printfNumberString(myStr, xOff, 167, palette.black);
 		}
 		
@@ -480,7 +480,7 @@ namespace MusicMatrix
 		{
 			bool shaded = false;
 			
-			float ya = (float)info.automationData[(int)xsrc];
+			float ya = info.automationData[(int)xsrc];
 			
 			//each row
 			for(ysrc=0; ysrc < totalYSize; ysrc++)
@@ -590,9 +590,9 @@ namespace MusicMatrix
 					// For example level 4 of 16 rows gives row 10 as 1 - 6/12 = 0.5.
 					if((int)ya <= (uint)ysrc)
 					{
-						r = (float)ysrc - ya;
+						r = ysrc - ya;
 						
-						r/= ((float)totalYSize - ya);
+						r/= (totalYSize - ya);
 						
 						r = 1.0f - r;
 						f = 1.0f;
@@ -637,8 +637,8 @@ namespace MusicMatrix
 						playInfo.spriteSheets[2].addSpriteUsingIndex(widgetIndex, 
 																	matrixOffsetX+(int)(xsrc*cellWidth)+(int)remainder/2, 
 																	matrixOffsetY+(int)(ysrc*cellHeight)+(int)remainder2/2, 
-																	(uint)((float)PAD_X - remainder), 
-																	(uint)((float)PAD_Y - remainder2), 
+																	(uint)(PAD_X - remainder), 
+																	(uint)(PAD_Y - remainder2), 
 																	0.0f, 1.0f, 0.0f, 1.0f, 
 																	pColor, 0.0f);
 						
@@ -810,10 +810,10 @@ namespace MusicMatrix
                     
                     PaletteScreen.getCellSize(playInfo.dataToSave.livePlay, ref cellWidth, ref largeCellHeight, ref padX, ref padY, fontScale);
 					
-					padY = (uint)((float)padY * 1.3f);
+					padY = (uint)(padY * 1.3f);
 					// Scaled by 1.3 to match the padding used when drawing; the palette hit-test
 					// box is 80 by padY starting at (15, 90).
-					largeCellHeight = (uint)((float)largeCellHeight * 1.3f);
+					largeCellHeight = (uint)(largeCellHeight * 1.3f);
 					
 					padX = 80;
 					

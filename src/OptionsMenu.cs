@@ -87,7 +87,7 @@ namespace MusicMatrix
 	        panel.AddChildLast(lPanel);
 			
         	// Overlay, holder panel and list all fade in together over 500 units.
-        	float time =(float) 500.0f;
+        	float time = 500.0f;
 
         	FadeInEffect effect = new FadeInEffect(lPanel,time,FadeInEffectInterpolator.Linear);
 			effect.Start();
@@ -105,7 +105,7 @@ namespace MusicMatrix
 		/// </summary>
 		public static ListPanelItem ListItemCreator()
 		{
-	        return new MyListPanelItem( (float)(OptionsMenu.lPanel.Width),(float)(OptionsMenu.lPanel.Height/buttonNames.Length), (string)OptionsMenu.lPanel.Name);
+	        return new MyListPanelItem( OptionsMenu.lPanel.Width,OptionsMenu.lPanel.Height/buttonNames.Length, OptionsMenu.lPanel.Name);
 		}		
 
 	    /// <summary>
@@ -168,7 +168,7 @@ namespace MusicMatrix
 			if(valTag<buttonNames.Length)
 			{
 				messageBox mBox = new messageBox();
-				mBox.lPanel = (ListPanel) OptionsMenu.lPanel;
+				mBox.lPanel = OptionsMenu.lPanel;
 				
 				
 				if(valTag==0)	// Load from disk

@@ -697,8 +697,8 @@ namespace MusicMatrix {
 				blue2 *= fade;
 
 				if ( fromPaletteView == true || unx2 == true ) {
-					playInfo.spriteSheets[ 2 ].addSprite( "whiteblock", (int)xO-2 + (int)(borderSize/4), (int)yO + (int)cellDrawHeight - (int)borderSize/2 - 2, cellDrawWidth, borderSize, new UIColor( 0, 0, 0, 1 * fade ), 0 );
-					playInfo.spriteSheets[ 2 ].addSprite( "whiteblock", (int)xO + (int)(borderSize/4), (int)yO + (int)cellDrawHeight - (int)borderSize/2, (uint)bSize, borderSize/2, new UIColor( red2, green2, blue2, 1 * fade ), 0 );
+					playInfo.spriteSheets[ 2 ].addSprite( "whiteblock", xO-2 + (int)(borderSize/4), yO + (int)cellDrawHeight - (int)borderSize/2 - 2, cellDrawWidth, borderSize, new UIColor( 0, 0, 0, 1 * fade ), 0 );
+					playInfo.spriteSheets[ 2 ].addSprite( "whiteblock", xO + (int)(borderSize/4), yO + (int)cellDrawHeight - (int)borderSize/2, (uint)bSize, borderSize/2, new UIColor( red2, green2, blue2, 1 * fade ), 0 );
 				}
 			}
 
@@ -776,7 +776,7 @@ namespace MusicMatrix {
 			//set the smask; stencil for the instrument sprite
 			pc = new UIColor( 0, 0, 0, 1 );
 			if (mi.ActiveCount>0) {
-				playInfo.spriteSheets[ 3 ].addSpriteResize( "SMASK" , (int)xO, (int)yO, cellDrawWidth, (uint)(cellDrawHeight-4), 0, 1, 0, 0.7f, pc, 0);
+				playInfo.spriteSheets[ 3 ].addSpriteResize( "SMASK" , xO, yO, cellDrawWidth, (uint)(cellDrawHeight-4), 0, 1, 0, 0.7f, pc, 0);
 			}
 
 
@@ -866,14 +866,14 @@ namespace MusicMatrix {
 
 			UIColor uiWhite = new UIColor( 1, 1, 1, 1);
 
-			playInfo.spriteSheets[ 0 ].addSprite( "PVFrame", (int)xO-102, 0, w*8+102, h*2, uiWhite, 0 );
-			playInfo.spriteSheets[ 1 ].addSprite( "VLabel", (int)xO-102+12, (int)h-8, 80, 24, palette.white, 0 );
+			playInfo.spriteSheets[ 0 ].addSprite( "PVFrame", xO-102, 0, w*8+102, h*2, uiWhite, 0 );
+			playInfo.spriteSheets[ 1 ].addSprite( "VLabel", xO-102+12, (int)h-8, 80, 24, palette.white, 0 );
 
-			playInfo.spriteSheets[ 0 ].addSprite( "PDBFrame", (int)xO-102, (int)(h*2)-1, w*8+102, h, uiWhite, 0 );
-			playInfo.spriteSheets[ 1 ].addSprite( "DLabel", (int)xO-102+12, (int)(h*2)+12, 80, 24, palette.white, 0 );
+			playInfo.spriteSheets[ 0 ].addSprite( "PDBFrame", xO-102, (int)(h*2)-1, w*8+102, h, uiWhite, 0 );
+			playInfo.spriteSheets[ 1 ].addSprite( "DLabel", xO-102+12, (int)(h*2)+12, 80, 24, palette.white, 0 );
 
-			playInfo.spriteSheets[ 0 ].addSprite( "PDBFrame", (int)xO-102, (int)(h*3)-2, w*8+102, h, uiWhite, 0 );
-			playInfo.spriteSheets[ 1 ].addSprite( "BLabel", (int)xO-102+12, (int)(h*3)+12, 80, 24, palette.white, 0 );
+			playInfo.spriteSheets[ 0 ].addSprite( "PDBFrame", xO-102, (int)(h*3)-2, w*8+102, h, uiWhite, 0 );
+			playInfo.spriteSheets[ 1 ].addSprite( "BLabel", xO-102+12, (int)(h*3)+12, 80, 24, palette.white, 0 );
 
 
 
@@ -881,7 +881,7 @@ namespace MusicMatrix {
 
 			UIColor buttonColor = palette.text;
 
-			jButton button = (jButton) paletteDisplayInfo.paletteButtonList[ 1 ]; 
+			jButton button = paletteDisplayInfo.paletteButtonList[ 1 ]; 
 			buttonColor = button.GetButtonState( Globals.playInfo.player.paletteScreenButton[ 1 ].imageButton );
 			buttonColor = palette.white;
 			if ( ( buttonFade.mask & buttonFade.mask_menuButton ) != 0 ) {
@@ -911,7 +911,7 @@ namespace MusicMatrix {
 
 
 
-			button = (jButton) paletteDisplayInfo.paletteButtonList[ 0 ]; 
+			button = paletteDisplayInfo.paletteButtonList[ 0 ]; 
 			buttonColor = button.GetButtonState( Globals.playInfo.player.paletteScreenButton[ 0 ].imageButton );
 			buttonColor = palette.white;
 

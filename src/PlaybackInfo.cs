@@ -624,8 +624,8 @@ namespace MusicMatrix
 			Globals.screenWidth = 854;				//Think this needs to be set to match the images used
 			Globals.screenHeight = 480;
 			// Scale from the fixed 854x480 design layout to the real screen size.
-			Globals.screenScaleX = (float)Globals.actualScreenWidth/(float)Globals.screenWidth;
-			Globals.screenScaleY = (float)Globals.actualScreenHeight/(float)Globals.screenHeight;
+			Globals.screenScaleX = (float)Globals.actualScreenWidth/Globals.screenWidth;
+			Globals.screenScaleY = (float)Globals.actualScreenHeight/Globals.screenHeight;
 			
 			return true;			
 		}
@@ -873,8 +873,8 @@ namespace MusicMatrix
 							Globals.instrumentsMenu = null;
 							if(tutorial.createTutorial)
 							{
-								tutorial.createEntry((int)Globals.screenWidth/2, 
-														(int)Globals.screenHeight/2, 
+								tutorial.createEntry(Globals.screenWidth/2, 
+														Globals.screenHeight/2, 
 														tutorial.widget.closeInstMenu, 
 														tutorial.action.on);
 								tutorial.finishEntry("");
@@ -888,8 +888,8 @@ namespace MusicMatrix
 							Globals.effectsMenu = null;
 							if(tutorial.createTutorial)
 							{
-								tutorial.createEntry((int)Globals.screenWidth/2,
-													 (int)Globals.screenHeight/2, 
+								tutorial.createEntry(Globals.screenWidth/2,
+													 Globals.screenHeight/2, 
 													tutorial.widget.closeEchoMenu, 
 													tutorial.action.on);	
 								tutorial.finishEntry("", 0f);

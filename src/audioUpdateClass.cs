@@ -52,7 +52,7 @@ namespace MusicMatrix
 			{
                 jConsole.WriteLine("stop audio..");
                 
-				for(i=0;i<(int)playInfo.instrumentInfoList.Count;i++)
+				for(i=0;i<playInfo.instrumentInfoList.Count;i++)
 				{
 					for(int j=0;j<playInfo.instrumentInfoList[i].sampleInfoList.Count;j++)
 					{
@@ -411,7 +411,7 @@ namespace MusicMatrix
 					long timeChange = timeNow - (long)playInfo.instrumentInfoList[i].lastUpdateMs;
 					
 					playInfo.instrumentInfoList[i].currentDelayMS -= (timeChange);
-					playInfo.instrumentInfoList[i].lastUpdateMs = (long)playInfo.stopwatch.ElapsedMilliseconds;
+					playInfo.instrumentInfoList[i].lastUpdateMs = playInfo.stopwatch.ElapsedMilliseconds;
 					
 					if(playInfo.instrumentInfoList[i].currentDelayMS <= 0)
 					{

@@ -53,20 +53,20 @@ namespace MusicMatrix
 			}
 			
 			
-			bW = w*((float)Globals.actualScreenWidth/(float)Globals.screenWidth);
-			bH = h*((float)Globals.actualScreenHeight/(float)Globals.screenHeight);
+			bW = w*((float)Globals.actualScreenWidth/Globals.screenWidth);
+			bH = h*((float)Globals.actualScreenHeight/Globals.screenHeight);
 			
-			sX = x-22.0f*((float)w/100.0f);
-			sY = y-4.0f*((float)h/100.0f);
+			sX = x-22.0f*(w/100.0f);
+			sY = y-4.0f*(h/100.0f);
 			
 			sW = w*1.2f;
 			sH = h*1.2f;
 			
 			
-			iX = sX + 4.0f*((float)w/100.0f);
-			iY = sY + 72.0f*((float)h/100.0f);
+			iX = sX + 4.0f*(w/100.0f);
+			iY = sY + 72.0f*(h/100.0f);
 			
-			iW = (float)sW/3.9f;
+			iW = sW/3.9f;
 			iH = iW;
 			
 			tY = sY+(sH/2.0f)-16.0f;

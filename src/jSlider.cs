@@ -45,7 +45,7 @@ namespace MusicMatrix
 			handleYPos = (int)posY;
 		}
 		public void draw(PlaybackInfo playInfo, string name) {
-			float handleYPosPercent = (float)handleYPos/(float)h2;
+			float handleYPosPercent = (float)handleYPos/h2;
 			if (name == "TEMPO_TextEng") {
 				handleYPosPercent = 1.0f-handleYPosPercent;
 				playInfo.spriteSheets[0].addSprite("TEMPOFrame", x, y, (uint)w, (uint)h, palette.white, 0.0f);

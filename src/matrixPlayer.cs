@@ -144,7 +144,7 @@ namespace MusicMatrix
 					cellWidth  = playInfo.dataToSave.livePlay.livePlayCellList[index].cellWidth;
 					cellHeight = playInfo.dataToSave.livePlay.livePlayCellList[index].cellHeight;
 
-					mg.x = (uint)(x*cellWidth);
+					mg.x = x*cellWidth;
 					mg.x += paletteDisplayInfo.xPos;
 					mg.y = (uint)(y*cellHeight);
 					mg.y += paletteDisplayInfo.yPos;
@@ -165,8 +165,8 @@ namespace MusicMatrix
 					// 1).
 					uint preSetCellX = playInfo.dataToSave.livePlay.livePlayCellList[index].number % 8;
 					uint preSetCellY = playInfo.dataToSave.livePlay.livePlayCellList[index].number / 8;
-					mg.x = (uint)(preSetCellX*cellWidth);
-					mg.y = (uint)(preSetCellY*cellHeight);
+					mg.x = preSetCellX*cellWidth;
+					mg.y = preSetCellY*cellHeight;
 					mg.x += paletteDisplayInfo.xPos;
 					// Unsigned arithmetic: intermediate negatives wrap, and the later additions
 					// bring the value back.

@@ -39,11 +39,11 @@ namespace MusicMatrix
 			
 			sliderList.Add(tempoSlider);
 
-			visualWidth  = (int) ((float) Globals.screenWidth * scale );
+			visualWidth  = (int) (Globals.screenWidth * scale );
 			visualHeight = Globals.screenHeight ;
 
-			visualX  = (int) ((float) Globals.screenWidth * offset );
-			visualY = (int) 0 ;
+			visualX  = (int) (Globals.screenWidth * offset );
+			visualY = 0 ;
 
 			// Source, destination and current zoom positions all start at screen centre, so no
 			// zoom movement is pending.

@@ -243,7 +243,7 @@ namespace MusicMatrix {
 						// spare, the others draw a single sprite.
 						background.create(splashTexture[0], 1);							
 					} else {
-						background.create(splashTexture[0], (int)(LOGO_LINES + 1));						
+						background.create(splashTexture[0], LOGO_LINES + 1);						
 					}
 					
 					
@@ -278,7 +278,7 @@ namespace MusicMatrix {
 
 			long elapsedMilliseconds = splashTimer.ElapsedMilliseconds - initialMS;
 			// Phase progress 0..1; e.g. 1000 ms into a 2000 ms phase gives 0.5.
-			scale = ((float)elapsedMilliseconds/(float)modeTime);
+			scale = ((float)elapsedMilliseconds/modeTime);
 			if (scale > 1.0f) {
 				scale = 1.0f;
 				triggerNext = true;
@@ -410,7 +410,7 @@ namespace MusicMatrix {
 			// The displayed bar eases toward the real progress at 0.01..0.05 per frame, then is
 			// clamped so it never passes it.
 			if (splashDisplayProgress < splashProgress || status == false) {
-				float timeElapsed3 = (float)(splashTimer.ElapsedMilliseconds-lastTimeMs);
+				float timeElapsed3 = splashTimer.ElapsedMilliseconds-lastTimeMs;
 				lastTimeMs = splashTimer.ElapsedMilliseconds;
 				timeElapsed3 /= 500.0f;
 				float diff3 = (splashProgress - splashDisplayProgress);
@@ -470,7 +470,7 @@ namespace MusicMatrix {
 			// more over 2 s, fading the trail out.
 			baseV += 0.03f*scale;
 				if (screenNum == 1 && doneTime != 0) {
-					float scale1 = (float) (splashTimer.ElapsedMilliseconds-doneTime);
+					float scale1 = splashTimer.ElapsedMilliseconds-doneTime;
 					scale1 /= 2000.0f;
 					if (scale1 > 1.0f) {
 						scale1 = 1.0f;

@@ -229,10 +229,10 @@ namespace MusicMatrix
 			// All six vertices get the same colour, so a sprite is flat-tinted.
 			for (int i = 0; i < 6; i++)
 			{
-				colors3[i*4+colIndexSize] = (float)colr.R;
-				colors3[i*4+1+colIndexSize] = (float)colr.G;
-				colors3[i*4+2+colIndexSize] = (float)colr.B;
-				colors3[i*4+3+colIndexSize] = (float)colr.A;
+				colors3[i*4+colIndexSize] = colr.R;
+				colors3[i*4+1+colIndexSize] = colr.G;
+				colors3[i*4+2+colIndexSize] = colr.B;
+				colors3[i*4+3+colIndexSize] = colr.A;
 			}
 			
 			colIndexSize += 4 * 6;

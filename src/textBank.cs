@@ -63,7 +63,7 @@ namespace MusicMatrix
 						textSpriteList[i].addSprite( x, y,
 						textSpriteList[i].jTexture.Width, textSpriteList[i].jTexture.Height * scaleY,
 						colr , 0);
-					return (int) textSpriteList[i].jTexture.Width;
+					return textSpriteList[i].jTexture.Width;
 				}
 			}			
 			return 0;

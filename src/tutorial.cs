@@ -368,7 +368,7 @@ namespace MusicMatrix
                 }
 
                 EffectsMenu iMenu = new EffectsMenu(ref Globals.playInfo.UIScene, "Effects", "EFFECTS",
-                    new UIColor(1f, 0f, 0f, 1f), 0, 0, (int)(320), (int)(Globals.actualScreenHeight * 1.0f), 0, 0, 100, (int)(Globals.actualScreenHeight * 1.0f));
+                    new UIColor(1f, 0f, 0f, 1f), 0, 0, 320, (int)(Globals.actualScreenHeight * 1.0f), 0, 0, 100, (int)(Globals.actualScreenHeight * 1.0f));
                 Globals.effectsMenu = iMenu;
             }
             else if (ti.widgetToProcess == tutorial.widget.echoSelect)
