@@ -64,8 +64,7 @@ namespace MusicMatrix
 			UIColor red = new UIColor(1, 0.0f, 0.0f, 1.0f);
 
 			
-			OptionsMenu optionsMenu1 = new OptionsMenu(ref Globals.playInfo.UIScene, "Options", "OPTIONS1", red, -8, 0, 170, (int)(Globals.actualScreenHeight*1.0f), 0, 0, 100, (int)(Globals.actualScreenHeight*1.0f));
-			Globals.optionsMenu = optionsMenu1;
+			Globals.optionsMenu = new OptionsMenu(ref Globals.playInfo.UIScene, "Options", "OPTIONS1", red, -8, 0, 170, (int)(Globals.actualScreenHeight*1.0f), 0, 0, 100, (int)(Globals.actualScreenHeight*1.0f));
 		}
 
 	    /// <summary>
@@ -187,8 +186,7 @@ namespace MusicMatrix
 
 				UIColor red = new UIColor(1, 0.0f, 0.0f, 1.0f);
 				
-                InstrumentsMenu instrumentsMenu = new InstrumentsMenu(ref Globals.playInfo.UIScene, "Instruments", "INST1", red, -8, 0, (int)((Globals.actualScreenWidth*0.5f)), (int)(Globals.actualScreenHeight*1.0f), 0, 0, 100, (int)(Globals.actualScreenHeight*1.0f));
-				Globals.instrumentsMenu = instrumentsMenu;
+                Globals.instrumentsMenu = new InstrumentsMenu(ref Globals.playInfo.UIScene, "Instruments", "INST1", red, -8, 0, (int)((Globals.actualScreenWidth*0.5f)), (int)(Globals.actualScreenHeight*1.0f), 0, 0, 100, (int)(Globals.actualScreenHeight*1.0f));
 				tutorial.addValue(1);
 			}
 			else
@@ -226,8 +224,7 @@ namespace MusicMatrix
 
 				UIColor red = new UIColor(1, 0.0f, 0.0f, 1.0f);
 				
-                EffectsMenu effectsMenu = new EffectsMenu(ref Globals.playInfo.UIScene, "Effects", "EFFECTS", red, -8, 0, 320, (int)(Globals.actualScreenHeight*1.0f), 0, 0, 100, (int)(Globals.actualScreenHeight*1.0f));
-                Globals.effectsMenu = effectsMenu;
+                Globals.effectsMenu = new EffectsMenu(ref Globals.playInfo.UIScene, "Effects", "EFFECTS", red, -8, 0, 320, (int)(Globals.actualScreenHeight*1.0f), 0, 0, 100, (int)(Globals.actualScreenHeight*1.0f));
 				tutorial.addValue(1);
 			}
 			else

@@ -170,8 +170,7 @@ namespace MusicMatrix
 			else
 			{
 				Root = File.ReadAllText (filePath);
-				fileLoadSave_TopLevelInstrument topLevelNode = new fileLoadSave_TopLevelInstrument();
-				topLevelNode = LoadSave.deSerializeXMLToInstrumentBank(Root);				
+				fileLoadSave_TopLevelInstrument topLevelNode = LoadSave.deSerializeXMLToInstrumentBank(Root);				
 				
 				//add 3 empty ribbons:
 				for (int i=0; i < 3; i++)
@@ -439,7 +438,7 @@ namespace MusicMatrix
 					
 					for (i = 0;i < fileNames.Length; i++)
 					{					
-						fileLoadSave_TopLevel fdata = new fileLoadSave_TopLevel();
+						fileLoadSave_TopLevel fdata;
 						jConsole.WriteLine ("loading:" + fileNames[i]);
 						string root = File.ReadAllText (fileNames[i]);
 						fdata = LoadSave.deSerializeXMLToLoadedData (root);

@@ -162,9 +162,7 @@ namespace MusicMatrix
 			// A large dummy count means the caller's own count is not touched and the clamp below
 			// never fires.
 			int touchCount = 1000;
-			bool found = clearFingerID (ID, fingerID, ref touchCount);
-			
-			return found;
+			return clearFingerID (ID, fingerID, ref touchCount);
 		}
 		/// <summary>
 		/// Frees the slot held by fingerID and decrements touchCount. Returns false and leaves the

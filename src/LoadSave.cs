@@ -136,7 +136,7 @@ namespace MusicMatrix
 		/// </summary>
 		public static LivePlay unpackData(ref bool errorFlag, string fileName)
 		{
-			fileLoadSave_TopLevel ld = new fileLoadSave_TopLevel();
+			fileLoadSave_TopLevel ld;
 
 			string fileString;
 			bool existsFlag = File.Exists(fileName);
@@ -410,8 +410,7 @@ namespace MusicMatrix
 			StringBuilder sb = new StringBuilder();
 			StringWriter stwriter = new StringWriter(sb);
 			xmlser.Serialize(stwriter, data);
-			string serialized = sb.ToString();
-			return serialized;
+			return sb.ToString();
 		}
 
 		public static string serializeToXML(fileLoadSave_TopLevel data)
@@ -420,8 +419,7 @@ namespace MusicMatrix
 			StringBuilder sb = new StringBuilder();
 			StringWriter stwriter = new StringWriter(sb);
 			xmlser.Serialize(stwriter, data);
-			string serialized = sb.ToString();
-			return serialized;
+			return sb.ToString();
 		}
 
 
@@ -436,9 +434,7 @@ namespace MusicMatrix
 				// returns null.
 				settings.DtdProcessing = DtdProcessing.Prohibit;
 				settings.XmlResolver = null;
-				Object obj = serializer.Deserialize(XmlReader.Create(new StringReader(j), settings));
-				fileLoadSave_TopLevel PropertyBag = (fileLoadSave_TopLevel)obj;
-				return PropertyBag;
+				return (fileLoadSave_TopLevel)serializer.Deserialize(XmlReader.Create(new StringReader(j), settings));
 			}
 			catch (Exception e3)
 			{
@@ -456,9 +452,7 @@ namespace MusicMatrix
 			XmlReaderSettings settings = new XmlReaderSettings();
 			settings.DtdProcessing = DtdProcessing.Prohibit;
 			settings.XmlResolver = null;
-			Object obj = serializer.Deserialize(XmlReader.Create(new StringReader(j), settings));
-			fileLoadSave_TopLevelInstrument PropertyBag = (fileLoadSave_TopLevelInstrument)obj;
-			return PropertyBag;
+			return (fileLoadSave_TopLevelInstrument)serializer.Deserialize(XmlReader.Create(new StringReader(j), settings));
 		}
 
 	}

@@ -167,8 +167,6 @@ namespace MusicMatrix
 			
 		}
 		
-		UIColor cTest = new UIColor(1.0f,0.0f,0.0f,1.0f);
-		
 		UISystem.SetScene(playInfo.UIScene, null);
 	}
 	
@@ -216,8 +214,6 @@ namespace MusicMatrix
 		int imgIndex;
 		
 		MatrixInfo info;
-		
-		var colorText = palette.text;
 		
 		globalFade *= Globals.fade;
 		
@@ -747,7 +743,6 @@ namespace MusicMatrix
 		// The name is looked up but not used here; the lookup still needs a valid rack and
 		// instrument index.
 		string rackLabel = playInfo.player.rackBankInfoList[rackType].instrumentBankInfoList[instrumentType].name;
-		int transposeValue = dataInfo.transpose;
 		
 		if(dataInfo.rack != Globals.insBreakBeatIndex)
 		{

@@ -64,7 +64,6 @@ namespace MusicMatrix {
 		public static float getMatrixVolume( PlaybackInfo playInfo, int mIndex ) {
 			bool res = false;
 			int i = -1;
-			MatrixInfo testMatrix = Globals.playInfo.dataToSave.livePlay.livePlayCellList[ mIndex ];
 			string id = Globals.playInfo.dataToSave.livePlay.livePlayCellList[ mIndex ].ID;
 			res = Globals.playInfo.dataToSave.livePlay.getIndexUsingID( Globals.playInfo.dataToSave.livePlay.livePlayCellList, id, ref i );
 			if ( res ) {
@@ -80,7 +79,6 @@ namespace MusicMatrix {
 		public static void setMatrixVolume( PlaybackInfo playInfo, int mIndex, float newVolume ) {
 			bool res = false;
 			int i = -1;
-			MatrixInfo testMatrix = Globals.playInfo.dataToSave.livePlay.livePlayCellList[ mIndex ];
 			string id = Globals.playInfo.dataToSave.livePlay.livePlayCellList[ mIndex ].ID;
 			res = Globals.playInfo.dataToSave.livePlay.getIndexUsingID( Globals.playInfo.dataToSave.livePlay.livePlayCellList, id, ref i );
 			if ( res ) {
@@ -98,10 +96,6 @@ namespace MusicMatrix {
 			uint dw = 0;
 			uint dh = 0;
 			uint borderSize = 8;
-
-			// cx and cy are worked out here for the 8-column grid but are not used below.
-			uint cx = (uint) cell % 8;
-			uint cy = (uint) cell / 8;
 
 			LivePlay lp = Globals.playInfo.dataToSave.livePlay;
 			getCellSize( lp, ref w, ref h, ref dw, ref dh, borderSize );
@@ -214,12 +208,9 @@ namespace MusicMatrix {
 				}
 				if ( wtd.Status == TouchStatus.Down || wtd.Status == TouchStatus.Move || wtd.Status == TouchStatus.Up ) {
 					// Touch coordinates are normalised; the +0.5 recentres them, and they are
-					// scaled to screen pixels. The stored point is then moved by 2 pixels, while
-					// px and py keep the unshifted values.
+					// scaled to screen pixels. The stored point is then moved by 2 pixels.
 					player.pointX[ pf ] = (int) ( (wtd.X+.5f)*Globals.actualScreenWidth/Globals.screenScaleX );
 					player.pointY[ pf ] = (int) ((wtd.Y+.5f)*Globals.actualScreenHeight/Globals.screenScaleY);
-					int px = player.pointX[ pf ];
-					int py = player.pointY[ pf ];
 					player.pointX[ pf ] += 2;
 					player.pointY[ pf ] += 2;
 					LivePlay lp2 = playInfo.dataToSave.livePlay;
@@ -254,10 +245,6 @@ namespace MusicMatrix {
 							Globals.contextMenu.close( ref playInfo.UIScene );
 							Globals.contextMenu = null;
 						}
-						int xO2 = 0;
-						int yO2 = 0;
-						getPaletteScreenOffset( ref xO2, ref yO2 );
-						int wb = ( (int)borderSize ) / 4;
 						int xO3 = 0;
 						// The context menu opens on the half of the screen away from the touched
 						// column, so it does not cover the cell.
@@ -268,8 +255,7 @@ namespace MusicMatrix {
 							xO3 = Globals.screenWidth / 4;
 							xO3 -= 50;
 						}
-						ContextMenu contextMenu = new ContextMenu( ref playInfo.UIScene, "Menu", "CONTEXT1", new UIColor( 1, 0, 0, 1 ), 0, 0, 140, Globals.actualScreenHeight, xO3, 0, 100, Globals.actualScreenHeight, cell, s );
-						Globals.contextMenu =  contextMenu ;
+						Globals.contextMenu = new ContextMenu( ref playInfo.UIScene, "Menu", "CONTEXT1", new UIColor( 1, 0, 0, 1 ), 0, 0, 140, Globals.actualScreenHeight, xO3, 0, 100, Globals.actualScreenHeight, cell, s );
 					} else if ( editMode == 2 ){ //finger up, touched a menu
 						if (Globals.contextMenu != null) { 
 							// A finger-up event closes the menu only if that finger was editing
@@ -629,9 +615,6 @@ namespace MusicMatrix {
 			float red2 = 0;
 			float green2 = 0;
 			float blue2 = 0;
-			float redB = 0;
-			float greenB = 0;
-			float blueB = 0;
 			int bSize = 0;
 			bool activeFlag = false;
 
@@ -735,7 +718,6 @@ namespace MusicMatrix {
 			}
 
 			UIColor pc;
-			pc = new UIColor();
 			pc = palette.cell[ cellIndex/8 ];
 			pc.A = fade;
 

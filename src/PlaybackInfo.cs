@@ -506,8 +506,7 @@ namespace MusicMatrix
 			Globals.audioThread.Start();
 			jConsole.WriteLine("start audio thread done");
 			
-			PlaybackInfo playInfo = null;
-			playInfo = new PlaybackInfo();
+			PlaybackInfo playInfo = new PlaybackInfo();
 			
 			
 			playInfo.matrixScene = new Sce.PlayStation.HighLevel.GameEngine2D.Scene();
@@ -532,10 +531,7 @@ namespace MusicMatrix
 			
 			jConsole.WriteLine("timers init done");
 			
-			matrixPlayer _player;
-			
-			_player = new matrixPlayer(16, 12, playInfo);
-			playInfo.player = _player;
+			playInfo.player = new matrixPlayer(16, 12, playInfo);
 			
 			// Each live-play cell gets a stable ID and number from its list index and starts
 			// stopped. mi.number is compared with editMatrixIndex for solo.

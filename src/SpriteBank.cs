@@ -74,14 +74,11 @@ namespace MusicMatrix
             spriteTexture.create(texture, maxSprites);
             width = spriteTexture.jTexture.Width;
             height = spriteTexture.jTexture.Height;
-            int num = processSpriteSheet(fileName);
-            return num;
+            return processSpriteSheet(fileName);
 		}
         public int SpriteParserInit(string fileName)
         {
-            int num;
-            num = processSpriteSheet(fileName);
-            return num;
+            return processSpriteSheet(fileName);
         }
 
         public int processSpriteSheet(string fileName)
@@ -178,14 +175,12 @@ namespace MusicMatrix
                 jConsole.WriteLine("ERROR: " + name + " not found in sprite list");
 				return false;
 			}
-            bool rval = addSpriteUsingIndex(index, x, y, w, h, 0.0f, 1.0f, 0.0f, 1.0f, colr, rotate);
-            return rval;
+            return addSpriteUsingIndex(index, x, y, w, h, 0.0f, 1.0f, 0.0f, 1.0f, colr, rotate);
 		}
         public bool addSprite(int index, int x, int y, uint w, uint h, UIColor colr, float rotate)
         {
 
-            bool rval = addSpriteUsingIndex(index, x, y, w, h, 0.0f, 1.0f, 0.0f, 1.0f, colr, rotate);
-            return rval;
+            return addSpriteUsingIndex(index, x, y, w, h, 0.0f, 1.0f, 0.0f, 1.0f, colr, rotate);
         }
 
         public int getSpriteIndex(string name)
@@ -211,9 +206,7 @@ namespace MusicMatrix
             {
                 return false;
             }
-            bool rval = addSpriteUsingIndex(index, x, y, w, h, ox, ow, oy, oh, colr, rotate);
-
-            return rval;
+            return addSpriteUsingIndex(index, x, y, w, h, ox, ow, oy, oh, colr, rotate);
 
         }
 		

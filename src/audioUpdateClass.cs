@@ -130,9 +130,6 @@ namespace MusicMatrix
 				{
 				    if((!mi.playStatus) && (mi.stopFlag==false))
                     {
-                        uint cp = mi.cursorPosition;
-                        uint lastCP = mi.lastCursorPosition;
-						
 						mi.lastCursorPosition = mi.cursorPosition + 10;
 					}
 					
@@ -395,8 +392,6 @@ namespace MusicMatrix
 
 				if(sampleStatus == 0 && playInfo.instrumentInfoList[i].delayMS == 0)
 				{
-
-					int j2=playInfo.instrumentInfoList[i].sampleInfoList.Count;
 
                         playInfo.instrumentInfoList.RemoveAt(i);
 						

@@ -133,8 +133,6 @@ namespace MusicMatrix
 				float r = y*200;
 				float b = (11-y)*200;
 				float g = 0;
-				g = 0.0f;
-				g/=20.0f;
 
 				uint cellWidth, cellHeight, xp;
 

@@ -277,8 +277,7 @@ namespace MusicMatrix
 			Globals.graphics.SetVertexBuffer(0, vertexBuffer);
 	
 			Globals.graphics.SetShaderProgram(talvanixShader.shaderProgram);
-			Texture2D bobTexture = this.jTexture;
-			Globals.graphics.SetTexture(0, bobTexture);
+			Globals.graphics.SetTexture(0, jTexture);
 	
 			// update transform matrix
 			talvanixShader.shaderProgram.SetUniformValue(0, ref unitScreenMatrix);
@@ -311,8 +310,7 @@ namespace MusicMatrix
 			Globals.graphics.SetVertexBuffer(0, vertexBuffer);
 	
 			Globals.graphics.SetShaderProgram(talvanixShader.shaderProgram);
-			Texture2D bobTexture = this.jTexture;
-			Globals.graphics.SetTexture(0, bobTexture);
+			Globals.graphics.SetTexture(0, jTexture);
 	
 			// update transform matrix
 			talvanixShader.shaderProgram.SetUniformValue(0, ref unitScreenMatrix);

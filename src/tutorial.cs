@@ -325,9 +325,8 @@ namespace MusicMatrix
                     Globals.instrumentsMenu = null;
                 }
 
-                InstrumentsMenu iMenu = new InstrumentsMenu(ref Globals.playInfo.UIScene, "Instruments", "INST1",
+                Globals.instrumentsMenu = new InstrumentsMenu(ref Globals.playInfo.UIScene, "Instruments", "INST1",
                     new UIColor(1f, 0f, 0f, 1f), 0, 0, (int)(Globals.actualScreenWidth * 0.5f), (int)(Globals.actualScreenHeight * 1.0f), 0, 0, 100, (int)(Globals.actualScreenHeight * 1.0f));
-                Globals.instrumentsMenu = iMenu;
             }
             else if (ti.widgetToProcess == tutorial.widget.instrumentSelect)
             {
@@ -367,9 +366,8 @@ namespace MusicMatrix
                     Globals.effectsMenu = null;
                 }
 
-                EffectsMenu iMenu = new EffectsMenu(ref Globals.playInfo.UIScene, "Effects", "EFFECTS",
+                Globals.effectsMenu = new EffectsMenu(ref Globals.playInfo.UIScene, "Effects", "EFFECTS",
                     new UIColor(1f, 0f, 0f, 1f), 0, 0, 320, (int)(Globals.actualScreenHeight * 1.0f), 0, 0, 100, (int)(Globals.actualScreenHeight * 1.0f));
-                Globals.effectsMenu = iMenu;
             }
             else if (ti.widgetToProcess == tutorial.widget.echoSelect)
             {
@@ -594,8 +592,7 @@ namespace MusicMatrix
                 XmlSerializer serializer = new XmlSerializer(typeof(tutorialInfoList));
                 // On bad XML null is returned and tInfo is left as it was; a missing file throws
                 // from ReadAllText before the try.
-                object thing = serializer.Deserialize(new StringReader(text));
-                tutorialInfoList newClassStored = (tutorialInfoList)thing;
+                tutorialInfoList newClassStored = (tutorialInfoList)serializer.Deserialize(new StringReader(text));
                 tInfo = newClassStored;
                 
                 return newClassStored;
