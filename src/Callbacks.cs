@@ -272,7 +272,7 @@ namespace MusicMatrix
 				}
                 if(Globals.editType > Globals.EDIT_LAST_TYPE)
                 {
-                    Globals.editType = 0;
+                    Globals.editType = Globals.EDIT_ONLY;
                 }
 				
 				tutorial.addValue(Globals.editType);

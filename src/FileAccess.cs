@@ -120,7 +120,7 @@ namespace MusicMatrix
 			//rule cannot call system libs from other thread, so pre-load layer images
 
 			int i = 0;
-			for ( ; i < 6;i++)
+			for ( ; i < Globals.playInfo.spriteSheets.Length;i++)
 				textureBank.loadTexture (Globals.LoadRootFolder + "SpriteSheets/layer"+i+"/layer"+i+".png");
 			
 			List<RackBankInfoList> rackBankInfoList = Globals.playInfo.player.rackBankInfoList;

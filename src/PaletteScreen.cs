@@ -214,7 +214,7 @@ namespace MusicMatrix {
 					player.pointX[ pf ] += 2;
 					player.pointY[ pf ] += 2;
 					LivePlay lp2 = playInfo.dataToSave.livePlay;
-					getCellSize( lp2, ref w, ref h, ref dw, ref dh, 8 );
+					getCellSize( lp2, ref w, ref h, ref dw, ref dh, borderSize );
 					// Subtracting the border and palette offset, then dividing by the cell size,
 					// maps a touch to a grid column. A touch left of the grid makes the difference
 					// negative, and the cast to uint turns it into a huge value, so cx fails the
