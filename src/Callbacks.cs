@@ -79,10 +79,10 @@ namespace MusicMatrix
 			{
 				Globals.playInfo.dataToSave.livePlay.resumePlayingList = new List<MatrixInfo>();
 				int i;
-				int mplaCount = Globals.playInfo.dataToSave.livePlay.matrixPlayingList.Count;
-				if(mplaCount > 0)
+				int playingMatrixCount = Globals.playInfo.dataToSave.livePlay.matrixPlayingList.Count;
+				if(playingMatrixCount > 0)
 				{
-					for(i=0;i<mplaCount;i++)
+					for(i=0;i<playingMatrixCount;i++)
 					{
 						Globals.playInfo.dataToSave.livePlay.matrixPlayingList[i].triggerStop = true;
 						Globals.playInfo.dataToSave.livePlay.resumePlayingList.Add(Globals.playInfo.dataToSave.livePlay.matrixPlayingList[i]);

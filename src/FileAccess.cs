@@ -159,7 +159,7 @@ namespace MusicMatrix
 			
 			string filePath = Globals.LoadRootFolder + "data/preset_instruments.xml";
 			
-			string Root;
+			string xmlText;
 			bool status = System.IO.File.Exists(filePath);
 			
 			if (!status)
@@ -169,8 +169,8 @@ namespace MusicMatrix
 			}
 			else
 			{
-				Root = File.ReadAllText (filePath);
-				fileLoadSave_TopLevelInstrument topLevelNode = LoadSave.deSerializeXMLToInstrumentBank(Root);				
+				xmlText = File.ReadAllText (filePath);
+				fileLoadSave_TopLevelInstrument topLevelNode = LoadSave.deSerializeXMLToInstrumentBank(xmlText);				
 				
 				//add 3 empty ribbons:
 				for (int i=0; i < 3; i++)
@@ -440,8 +440,8 @@ namespace MusicMatrix
 					{					
 						fileLoadSave_TopLevel fdata;
 						jConsole.WriteLine ("loading:" + fileNames[i]);
-						string root = File.ReadAllText (fileNames[i]);
-						fdata = LoadSave.deSerializeXMLToLoadedData (root);
+						string xmlText = File.ReadAllText (fileNames[i]);
+						fdata = LoadSave.deSerializeXMLToLoadedData (xmlText);
 						
 						if (fdata != null)
 						{

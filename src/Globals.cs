@@ -28,7 +28,7 @@ namespace MusicMatrix
 
 	public static class jConsole
 	{
-		public static void WriteLine (string j)
+		public static void WriteLine (string text)
 		{
 		}
 

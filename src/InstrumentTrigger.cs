@@ -144,7 +144,7 @@ namespace MusicMatrix
 
 			// add in drumhits, synth notes, 
 			// file-playback, and osc's from pads
-			PlaybackInfo.InstrumentInfo b = new PlaybackInfo.InstrumentInfo();
+			PlaybackInfo.InstrumentInfo instrumentInfo = new PlaybackInfo.InstrumentInfo();
 
 			int rackNum = mi.rack;	// synth,drums,drums
 			int instNum = mi.instrument;
@@ -153,14 +153,14 @@ namespace MusicMatrix
 			// so their timing state keeps going.
 			if (!playInfo.soloSwitch || mi.number == playInfo.editMatrixIndex)
 			{
-				b.volume = mi.volume;
+				instrumentInfo.volume = mi.volume;
 			}
 			else
 			{
-				b.volume = 0.0f;
+				instrumentInfo.volume = 0.0f;
 			}
 
-			b.mi = mi;
+			instrumentInfo.mi = mi;
 
 			// check for FX
 			// fx off, on, on once
@@ -187,14 +187,14 @@ namespace MusicMatrix
 						// instead.
 						d = playInfo.delayPresets.entries[delayMode].msTime;
 					}
-					b.delayMS = (long)d;
-					b.delayVolumeChange = dv;
-					b.currentDelayMS = b.delayMS;
+					instrumentInfo.delayMS = (long)d;
+					instrumentInfo.delayVolumeChange = dv;
+					instrumentInfo.currentDelayMS = instrumentInfo.delayMS;
 				}
 			}
 
-			b.rack = rackNum;
-			b.instrumentNum = instNum;
+			instrumentInfo.rack = rackNum;
+			instrumentInfo.instrumentNum = instNum;
 
 
 			int maxSR = playInfo.player.rackBankInfoList[rackNum].instrumentBankInfoList[instNum].soundBank.Count-1;
@@ -220,33 +220,33 @@ namespace MusicMatrix
 
 			// Higher automation chooses a lower bank index. With maxSR 7 and v 0.5, ff is 3.5
 			// after the minus one, giving offset 7-3 = 4.
-			b.filterOffset = maxSR - ((int)ff);
+			instrumentInfo.filterOffset = maxSR - ((int)ff);
 
-			b.ySeqPos = (int)ypos + trans;
+			instrumentInfo.ySeqPos = (int)ypos + trans;
 			// Pitch is in cents: 100 per semitone step of the row plus transpose.
-			int cent = b.ySeqPos*100;
+			int cent = instrumentInfo.ySeqPos*100;
 
 			float speedOverride = -1.0f;
 
 			if (mi.rack == Globals.insDrumsIndex)
 			{
 				// skip automation
-				b.filterOffset = (int)ypos - 1;	// 0=CONT for drums!
-				b.ySeqPos = 0;
-				float midi = b.centToHz(0);
+				instrumentInfo.filterOffset = (int)ypos - 1;	// 0=CONT for drums!
+				instrumentInfo.ySeqPos = 0;
+				float midi = instrumentInfo.centToHz(0);
 				// Drum transpose works as a playback speed ratio against the untransposed pitch.
-				speedOverride = b.centToHz(mi.transpose*100) / midi;
+				speedOverride = instrumentInfo.centToHz(mi.transpose*100) / midi;
 			}
 			else if (mi.rack == Globals.insBreakBeatIndex)
 			{
-				b.filterOffset = (int)ypos - 1;	// 0=CONT for drums!
-				b.ySeqPos = 0;
+				instrumentInfo.filterOffset = (int)ypos - 1;	// 0=CONT for drums!
+				instrumentInfo.ySeqPos = 0;
 				// Breakbeat samples are taken as recorded at 100 BPM, so the speed scales with
 				// tempo, e.g. 120 BPM gives 1.2.
 				speedOverride = playInfo.dataToSave.livePlay.BPM / 100.0f;	// for 100% sample
 			}
 
-			b.speedOverride = speedOverride;	// apply specific overrides
+			instrumentInfo.speedOverride = speedOverride;	// apply specific overrides
 
 			// an original sample to be played every time..
 			// a sample is triggered if audio track has any values within
@@ -255,27 +255,27 @@ namespace MusicMatrix
 			{
 				// Key packs rack, instrument and sound, so the same drum hit already in the table
 				// is not triggered twice.
-				int hs = mi.rack << 24;
-				hs |= instNum << 16;
-				hs |= b.filterOffset;
-				if (checkTimeStamp(ref timeStampArray,hs,mi.rack,timeStampCount[mi.rack]) == false)
+				int hitKey = mi.rack << 24;
+				hitKey |= instNum << 16;
+				hitKey |= instrumentInfo.filterOffset;
+				if (checkTimeStamp(ref timeStampArray,hitKey,mi.rack,timeStampCount[mi.rack]) == false)
 				{
-					timeStampArray[mi.rack,timeStampCount[mi.rack]] = hs;
+					timeStampArray[mi.rack,timeStampCount[mi.rack]] = hitKey;
 					// The pointer stops at the row's last slot, which later hits then overwrite.
 					if (timeStampCount[mi.rack] < timeStampSize - 1)
 					{
 						timeStampCount[mi.rack]++;
 					}
-					b.addSamplePlayer(ref playInfo,mi,speedOverride,cent,b.volume,0.0f,playInfo.player.rackBankInfoList[rackNum].instrumentBankInfoList[instNum].soundBank[b.filterOffset],"original");
+					instrumentInfo.addSamplePlayer(ref playInfo,mi,speedOverride,cent,instrumentInfo.volume,0.0f,playInfo.player.rackBankInfoList[rackNum].instrumentBankInfoList[instNum].soundBank[instrumentInfo.filterOffset],"original");
 				}
 			}
 			else	// synth can be triggered while held
 			{
-				b.addSamplePlayer(ref playInfo,mi,speedOverride,cent,b.volume,0.0f,playInfo.player.rackBankInfoList[rackNum].instrumentBankInfoList[instNum].soundBank[b.filterOffset],"original");
+				instrumentInfo.addSamplePlayer(ref playInfo,mi,speedOverride,cent,instrumentInfo.volume,0.0f,playInfo.player.rackBankInfoList[rackNum].instrumentBankInfoList[instNum].soundBank[instrumentInfo.filterOffset],"original");
 			}
 
-			b.lastUpdateMs = playInfo.stopwatch.ElapsedMilliseconds;
-			playInfo.instrumentInfoList.Add(b);
+			instrumentInfo.lastUpdateMs = playInfo.stopwatch.ElapsedMilliseconds;
+			playInfo.instrumentInfoList.Add(instrumentInfo);
 
 			return true;
 		}

@@ -424,7 +424,7 @@ namespace MusicMatrix
 
 
 
-		public static fileLoadSave_TopLevel deSerializeXMLToLoadedData(string j)
+		public static fileLoadSave_TopLevel deSerializeXMLToLoadedData(string xml)
 		{
 			try
 			{
@@ -434,11 +434,11 @@ namespace MusicMatrix
 				// returns null.
 				settings.DtdProcessing = DtdProcessing.Prohibit;
 				settings.XmlResolver = null;
-				return (fileLoadSave_TopLevel)serializer.Deserialize(XmlReader.Create(new StringReader(j), settings));
+				return (fileLoadSave_TopLevel)serializer.Deserialize(XmlReader.Create(new StringReader(xml), settings));
 			}
-			catch (Exception e3)
+			catch (Exception e)
 			{
-				jConsole.WriteLine("SW Catch:"+e3.Message);
+				jConsole.WriteLine("SW Catch:"+e.Message);
 				return null;
 			}
 		}
@@ -446,13 +446,13 @@ namespace MusicMatrix
 		/// <summary>
 		/// Unlike the pattern loader this does not catch, so bad XML throws to the caller.
 		/// </summary>
-		public static fileLoadSave_TopLevelInstrument deSerializeXMLToInstrumentBank(string j)
+		public static fileLoadSave_TopLevelInstrument deSerializeXMLToInstrumentBank(string xml)
 		{
 			XmlSerializer serializer = new XmlSerializer(typeof(fileLoadSave_TopLevelInstrument));
 			XmlReaderSettings settings = new XmlReaderSettings();
 			settings.DtdProcessing = DtdProcessing.Prohibit;
 			settings.XmlResolver = null;
-			return (fileLoadSave_TopLevelInstrument)serializer.Deserialize(XmlReader.Create(new StringReader(j), settings));
+			return (fileLoadSave_TopLevelInstrument)serializer.Deserialize(XmlReader.Create(new StringReader(xml), settings));
 		}
 
 	}

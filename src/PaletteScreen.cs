@@ -236,7 +236,7 @@ namespace MusicMatrix {
 					
 					//check to see if we are paletteview; if yes then if we hit a cell; jump to matrixview
 					editMode = 0;
-					int sce = PaletteDisplay.editCellNum[ pf ];
+					int editCell = PaletteDisplay.editCellNum[ pf ];
 					int yO = PaletteDisplay.editCellNum[ pf]/8*(int)h;
 					updatePaletteCell( playInfo, pf, s, wtd, cell, yO, h, touchOnCellFlag, cx, cy, ref editMode, false );
 
@@ -245,22 +245,22 @@ namespace MusicMatrix {
 							Globals.contextMenu.close( ref playInfo.UIScene );
 							Globals.contextMenu = null;
 						}
-						int xO3 = 0;
+						int menuX = 0;
 						// The context menu opens on the half of the screen away from the touched
 						// column, so it does not cover the cell.
 						if (cx<4) {
-							xO3 = Globals.screenWidth / 4 * 3;
-							xO3 -= 50;
+							menuX = Globals.screenWidth / 4 * 3;
+							menuX -= 50;
 						} else {
-							xO3 = Globals.screenWidth / 4;
-							xO3 -= 50;
+							menuX = Globals.screenWidth / 4;
+							menuX -= 50;
 						}
-						Globals.contextMenu = new ContextMenu( ref playInfo.UIScene, "Menu", "CONTEXT1", new UIColor( 1, 0, 0, 1 ), 0, 0, 140, Globals.actualScreenHeight, xO3, 0, 100, Globals.actualScreenHeight, cell, s );
+						Globals.contextMenu = new ContextMenu( ref playInfo.UIScene, "Menu", "CONTEXT1", new UIColor( 1, 0, 0, 1 ), 0, 0, 140, Globals.actualScreenHeight, menuX, 0, 100, Globals.actualScreenHeight, cell, s );
 					} else if ( editMode == 2 ){ //finger up, touched a menu
 						if (Globals.contextMenu != null) { 
 							// A finger-up event closes the menu only if that finger was editing
 							// the cell the menu belongs to.
-							if (sce== Globals.contextMenu.cell) {
+							if (editCell== Globals.contextMenu.cell) {
 								Globals.contextMenu.close(ref playInfo.UIScene); //CLOSE CONTEXT MENU
 								Globals.contextMenu = null;
 							}
@@ -422,8 +422,8 @@ namespace MusicMatrix {
 					// A hold of 300 to 999 ms on the same cell arms the editor switch and asks for
 					// a context menu (mode 1). readyToEditMatrix stops this from firing again on
 					// later Move events of the same hold.
-					long td = playInfo.stopwatch.ElapsedMilliseconds - playInfo.editMatrixTimer[ fingerIndex ];
-					if ( td >= 300 &&  td < 1000 ) {
+					long holdMs = playInfo.stopwatch.ElapsedMilliseconds - playInfo.editMatrixTimer[ fingerIndex ];
+					if ( holdMs >= 300 &&  holdMs < 1000 ) {
 						if ( Globals.contextMenu==null ) {
 							if ( touchOnCellFlag == true ) {
 								if ( playInfo.readyToEditMatrix[ fingerIndex ] == false ) {
@@ -460,7 +460,7 @@ namespace MusicMatrix {
 					}
 
 					if ( touchOnCellFlag == true ) {
-						long td = playInfo.stopwatch.ElapsedMilliseconds - playInfo.editMatrixTimer[ fingerIndex ];
+						long holdMs = playInfo.stopwatch.ElapsedMilliseconds - playInfo.editMatrixTimer[ fingerIndex ];
 						// A release after an armed hold opens the cell's editor from the palette.
 						// When the call comes from the matrix screen, the same gesture flips solo
 						// instead.
@@ -543,13 +543,13 @@ namespace MusicMatrix {
 		}
 
 		public static bool cell_checkForVolumeEditMode( PlaybackInfo playInfo, int fingerIndex, uint cellHeight ) {
-			long td = playInfo.stopwatch.ElapsedMilliseconds - playInfo.editMatrixTimer[ fingerIndex ];
-			int yi = System.Math.Abs( playInfo.initialYPos[ fingerIndex ] - playInfo.player.pointY[ fingerIndex ] );
+			long holdMs = playInfo.stopwatch.ElapsedMilliseconds - playInfo.editMatrixTimer[ fingerIndex ];
+			int dragDistance = System.Math.Abs( playInfo.initialYPos[ fingerIndex ] - playInfo.player.pointY[ fingerIndex ] );
 
 			// Volume editing is entered only for a cell with ActiveCount > 0. Dragging an empty
 			// cell never changes its volume.
-			if ( td >= 100 ) {
-				if ( yi > cellHeight/6 ) {
+			if ( holdMs >= 100 ) {
+				if ( dragDistance > cellHeight/6 ) {
 
 						LivePlay lp = playInfo.dataToSave.livePlay;
 						MatrixInfo mi = lp.livePlayCellList[ playInfo.editMatrixNumber[ fingerIndex ] ];
@@ -627,10 +627,10 @@ namespace MusicMatrix {
 
 
 			uint cursorPosition2 = playInfo.cursorPosition;
-			// ic4 is the playhead's place within a 16-step page, scaled to the cell width. For
-			// example, with cursorPosition 20 and cellDrawWidth 99, ic4 = 4*100/16 = 25.
-			uint ic4 = cursorPosition2 % 16; //(actual page size)
-			ic4 = ic4 * ( cellDrawWidth + 1 ) / 16; 
+			// cursorOffset is the playhead's place within a 16-step page, scaled to the cell width.
+			// For example, with cursorPosition 20 and cellDrawWidth 99, cursorOffset = 4*100/16 = 25.
+			uint cursorOffset = cursorPosition2 % 16; //(actual page size)
+			cursorOffset = cursorOffset * ( cellDrawWidth + 1 ) / 16; 
 			// The brightness pulses on every 4-step beat: 1 on the beat, then falling as the
 			// fourth power, to 0.316 at the next step.
 			float cursorBrightness = (float)( 1 - (cursorPosition2 % 4) / 4.0f );
@@ -648,7 +648,7 @@ namespace MusicMatrix {
 					break;				
 				}
 			}
-			bool unx2 = false;
+			bool pendingFlag = false;
 			mi = lp.livePlayCellList[cellIndex];
 			// A cell waiting to start draws a yellow bar that shrinks as the page runs. A cell
 			// waiting to stop draws a red bar, and a playing cell a green one, and both of these
@@ -657,21 +657,21 @@ namespace MusicMatrix {
 				red2 = 1;
 				blue2 = cursorBrightness;
 				green2 = 1;
-				bSize = (int) ( cellDrawWidth - ic4 );
+				bSize = (int) ( cellDrawWidth - cursorOffset );
 				activeFlag = true;
-				unx2 = true;
+				pendingFlag = true;
 			} else if ( mi.playStatus == true && mi.stopFlag == true ) {
 				red2 = 1;
 				blue2 = cursorBrightness * 0.25f;
 				green2 = cursorBrightness * 0.25f;
-				bSize = (int) ic4;
+				bSize = (int) cursorOffset;
 				activeFlag = true;
-				unx2 = true;
+				pendingFlag = true;
 			} else if ( mi.playStatus == true && mi.stopFlag==false ) {
 				red2 = cursorBrightness * 0.25f;
 				blue2 = cursorBrightness * 0.25f;
 				green2 = 1;
-				bSize = (int) ic4;
+				bSize = (int) cursorOffset;
 				activeFlag = true;
 			}
 			if ( activeFlag == true ) {
@@ -679,7 +679,7 @@ namespace MusicMatrix {
 				green2 *= fade;
 				blue2 *= fade;
 
-				if ( fromPaletteView == true || unx2 == true ) {
+				if ( fromPaletteView == true || pendingFlag == true ) {
 					playInfo.spriteSheets[ 2 ].addSprite( "whiteblock", xO-2 + (int)(borderSize/4), yO + (int)cellDrawHeight - (int)borderSize/2 - 2, cellDrawWidth, borderSize, new UIColor( 0, 0, 0, 1 * fade ), 0 );
 					playInfo.spriteSheets[ 2 ].addSprite( "whiteblock", xO + (int)(borderSize/4), yO + (int)cellDrawHeight - (int)borderSize/2, (uint)bSize, borderSize/2, new UIColor( red2, green2, blue2, 1 * fade ), 0 );
 				}
@@ -825,7 +825,7 @@ namespace MusicMatrix {
 			// Each active cell is therefore counted twice in each frame.
 			Globals.totalActiveMatrix = 0;
 			i = 0;
-			int cx9, cy9;
+			int cellScreenX, cellScreenY;
 			for ( uint y = 0; y < lp.height; y++ ) {
 				for ( uint x = 0; x < lp.width; x++ ) {
 					// If the list holds fewer cells than width × height, drawing stops at the end
@@ -838,9 +838,9 @@ namespace MusicMatrix {
 					if ( mi.ActiveCount != 0 ) {
 						Globals.totalActiveMatrix ++;
 					}
-					cx9 = xO + (int)(x * w);
-					cy9 = yO + (int)(y * h);
-					displayPaletteCell( true, playInfo, i, cx9, cy9, w, h, dw, dh, borderSize, matrixFade );
+					cellScreenX = xO + (int)(x * w);
+					cellScreenY = yO + (int)(y * h);
+					displayPaletteCell( true, playInfo, i, cellScreenX, cellScreenY, w, h, dw, dh, borderSize, matrixFade );
 					i++;
 				}
 			}
@@ -916,12 +916,12 @@ namespace MusicMatrix {
 
 
 			paletteDisplayInfo.sliderList[0].draw( playInfo, "TEMPO_TextEng");
-			string temp4 = Globals.playInfo.dataToSave.livePlay.BPM.ToString();
-			int tw4 = MusicMatrix.JPGraphics.JPFont_Numbers.GetTextWidth(temp4);
+			string bpmText = Globals.playInfo.dataToSave.livePlay.BPM.ToString();
+			int bpmTextWidth = MusicMatrix.JPGraphics.JPFont_Numbers.GetTextWidth(bpmText);
 			// The BPM number is centred at a point a fixed fraction of the way along the slider,
 			// at a fixed height.
-			int tx4 = (int)paletteDisplayInfo.sliderList[0].x + (int)(paletteDisplayInfo.sliderList[0].w/3.5) - tw4/2;
-			playInfo.textBank1.printfNumberString(temp4,tx4,317,palette.black);
+			int bpmTextX = (int)paletteDisplayInfo.sliderList[0].x + (int)(paletteDisplayInfo.sliderList[0].w/3.5) - bpmTextWidth/2;
+			playInfo.textBank1.printfNumberString(bpmText,bpmTextX,317,palette.black);
 		}
 	}
 }

@@ -260,13 +260,13 @@ namespace MusicMatrix
 
             // Half the gap between the actual and logical screen heights, e.g. (600 - 544) / 2 =
             // 28, added to centre the text vertically.
-            float test = Globals.actualScreenHeight - Globals.screenHeight;
-            test /= 2;
+            float centreOffset = Globals.actualScreenHeight - Globals.screenHeight;
+            centreOffset /= 2;
 
-            labelInfo[i].label.Y = (int)(labelInfo[i].YOffset + test);
+            labelInfo[i].label.Y = (int)(labelInfo[i].YOffset + centreOffset);
             
 
-            labelInfo[1 - i].label.Y = (int)(labelInfo[1 - i].YOffset + test);
+            labelInfo[1 - i].label.Y = (int)(labelInfo[1 - i].YOffset + centreOffset);
             float elapsedTime = Globals.playInfo.stopwatch.ElapsedMilliseconds - startTime;
 
             if ((elapsedTime >= 5000) && (labelInfo[i].status == true))

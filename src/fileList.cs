@@ -458,56 +458,56 @@ public class fileList
 	{
 		if (item is MyListPanelItem)
 		{
-			MyListPanelItem getItem = item as MyListPanelItem;
+			MyListPanelItem listItem = item as MyListPanelItem;
 			// Odd rows are dimmed: 0.82 on even rows becomes 0.82*0.45 ≈ 0.37 on odd rows. The
 			// process branches below then replace this colour.
-			getItem.BackgroundColor = new UIColor(0.82f*(1.0f-0.55f*(item.Index % 2)), 0.92f, 0.12f, 1.0f);
+			listItem.BackgroundColor = new UIColor(0.82f*(1.0f-0.55f*(item.Index % 2)), 0.92f, 0.12f, 1.0f);
 
 			if (fileProcessType == "DELETE")
 			{
-				getItem.BackgroundColor = new UIColor(0.82f*(1.0f-0.55f*(item.Index % 2)), 0.12f, 0.12f, 1.0f);
+				listItem.BackgroundColor = new UIColor(0.82f*(1.0f-0.55f*(item.Index % 2)), 0.12f, 0.12f, 1.0f);
 			}
 			else if (fileProcessType == "LOAD")
 			{
-				getItem.BackgroundColor = new UIColor(0.12f, 0.12f, 0.82f*(1.0f-0.55f*(item.Index % 2)), 1.0f);
+				listItem.BackgroundColor = new UIColor(0.12f, 0.12f, 0.82f*(1.0f-0.55f*(item.Index % 2)), 1.0f);
 			}
 			else if (fileProcessType == "SAVE")
 			{
-				getItem.BackgroundColor = new UIColor(0.12f, 0.12f, 0.82f*(1.0f-0.55f*(item.Index % 2)), 1.0f);
+				listItem.BackgroundColor = new UIColor(0.12f, 0.12f, 0.82f*(1.0f-0.55f*(item.Index % 2)), 1.0f);
 				
 				
 				// Rows are reused as the list scrolls, so the filename box is reset on every
 				// update and not only when it is shown.
 				if (item.Index ==0)
 				{
-					getItem.imageButton[0].VerticalAlignment	= VerticalAlignment.Top;
-					getItem.text.Visible = true;
-					getItem.label2.Visible = true;
+					listItem.imageButton[0].VerticalAlignment	= VerticalAlignment.Top;
+					listItem.text.Visible = true;
+					listItem.label2.Visible = true;
 				}
 				else
 				{
-					getItem.imageButton[0].VerticalAlignment	= VerticalAlignment.Middle;
-					getItem.text.Visible = false;
-					getItem.label2.Visible = false;
+					listItem.imageButton[0].VerticalAlignment	= VerticalAlignment.Middle;
+					listItem.text.Visible = false;
+					listItem.label2.Visible = false;
 				}
 				
 			}
 			else if (fileProcessType == "LOADTUTORIAL")
 			{
-				getItem.BackgroundColor = new UIColor(0.12f, 0.82f*(1.0f-0.55f*(item.Index % 2)), 0.82f, 1.0f);
+				listItem.BackgroundColor = new UIColor(0.12f, 0.82f*(1.0f-0.55f*(item.Index % 2)), 0.82f, 1.0f);
 			}
 
 
-			getItem.Text1 = (1+item.Index).ToString();
+			listItem.Text1 = (1+item.Index).ToString();
 	
 			// The leading newline sits the title below the top of the button, which leaves room
 			// for the filename box on row 0.
-			getItem.imageButton[0].Text =  "\n" + file[item.Index].title;
+			listItem.imageButton[0].Text =  "\n" + file[item.Index].title;
 
 	
 			// The row index is stored as the button name; the button handlers parse it back to
 			// find the file.
-			getItem.imageButton[0].Name =  item.Index.ToString();
+			listItem.imageButton[0].Name =  item.Index.ToString();
 		
 		}
 	}

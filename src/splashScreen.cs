@@ -410,11 +410,11 @@ namespace MusicMatrix {
 			// The displayed bar eases toward the real progress at 0.01..0.05 per frame, then is
 			// clamped so it never passes it.
 			if (splashDisplayProgress < splashProgress || status == false) {
-				float timeElapsed3 = splashTimer.ElapsedMilliseconds-lastTimeMs;
+				float timeElapsed = splashTimer.ElapsedMilliseconds-lastTimeMs;
 				lastTimeMs = splashTimer.ElapsedMilliseconds;
-				timeElapsed3 /= 500.0f;
-				float diff3 = (splashProgress - splashDisplayProgress);
-				float increment = diff3 * timeElapsed3;
+				timeElapsed /= 500.0f;
+				float diff = (splashProgress - splashDisplayProgress);
+				float increment = diff * timeElapsed;
 				if (increment > 0.05f) {
 					increment = 0.05f;
 				} else if (increment < 0.01f) {

@@ -335,11 +335,11 @@ namespace MusicMatrix
                 double scrollPanelPosRaw = Convert.ToDouble(ti.val[2]);
                 // The list is scrolled by the gap between the row's top (index times row height)
                 // and the recorded scroll position, which brings the chosen row into view.
-                double wp = (index * height);
-                double delta2 = wp - scrollPanelPosRaw;
+                double rowTop = (index * height);
+                double scrollDelta = rowTop - scrollPanelPosRaw;
 
-                jConsole.WriteLine("Scroll panel:" + delta2);
-                Globals.instrumentsMenu.listPanel.Move((float)-delta2);
+                jConsole.WriteLine("Scroll panel:" + scrollDelta);
+                Globals.instrumentsMenu.listPanel.Move((float)-scrollDelta);
 
                 MatrixInfo mi = Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.editMatrixIndex];
                 mi.instrument = index;
@@ -374,11 +374,11 @@ namespace MusicMatrix
                 int index = Convert.ToInt32(ti.val[0]);
                 double height = Convert.ToDouble(ti.val[1]);
                 double scrollPanelPosRaw = Convert.ToDouble(ti.val[2]);
-                double wp = (index * height);
-                double delta2 = wp - scrollPanelPosRaw;
+                double rowTop = (index * height);
+                double scrollDelta = rowTop - scrollPanelPosRaw;
 
-                jConsole.WriteLine("Scroll panel:" + delta2);
-                Globals.effectsMenu.listPanel.Move((float)-delta2);
+                jConsole.WriteLine("Scroll panel:" + scrollDelta);
+                Globals.effectsMenu.listPanel.Move((float)-scrollDelta);
 
                 MatrixInfo mi = Globals.playInfo.dataToSave.livePlay.livePlayCellList[Globals.playInfo.editMatrixIndex];
                 mi.FXType = index;
@@ -415,10 +415,10 @@ namespace MusicMatrix
             for (int i = 0; i < tutorialScreenFlashList.Count; i++)
             {
                 tutorialScreenFlash tf = tutorialScreenFlashList[i];
-                float ems = Globals.playInfo.stopwatch.ElapsedMilliseconds - tf.startMs ;
+                float elapsedMs = Globals.playInfo.stopwatch.ElapsedMilliseconds - tf.startMs ;
                 // Entries are removed while looping, so i is stepped back to not skip the item
                 // that moves into this slot.
-                if (ems > tf.lengthMs)
+                if (elapsedMs > tf.lengthMs)
                 {
                     tutorialScreenFlashList.RemoveAt(i);
                     i--;
@@ -426,7 +426,7 @@ namespace MusicMatrix
                 }
 
                 // The longer it has been alive, the larger and fainter the flash
-                float scaleFactor = ems / tf.lengthMs;
+                float scaleFactor = elapsedMs / tf.lengthMs;
 
                 // The circle grows from 0 to 150 pixels and stays centred on the touch point,
                 // while its green and blue fade to leave red and alpha drops to 0.75.
